@@ -43,7 +43,7 @@ namespace SYSATRO.LoggingToolBox
                 }
                 else if (configFileName.StartsWith("[AssemblyPath]", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    string appLocation = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().CodeBase.Substring(8).Replace("/", "\\"));
+                    string appLocation = System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().CodeBase).LocalPath);
                     // Replace here is case-sensitive, while the StartsWith test above ignores
                     // case, so a differently cased token passes the test but is left in the path.
                     configFileName = configFileName.Replace("[AssemblyPath]", appLocation);

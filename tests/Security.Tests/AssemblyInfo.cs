@@ -1,0 +1,4 @@
+using Xunit;
+
+// The tests share process state (console, environment, logging, the Samba server): one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
