@@ -94,7 +94,7 @@ namespace SYSATRO.AdfsGroupClaimImport
             {
 
                 string message;
-                var cd = PsAdfs3.GetClaimDescription(new Uri("http://schemas.xmlsoap.org/claims/Group"), out message);
+                var cd = PsAdfs2.GetClaimDescription(new Uri("http://schemas.xmlsoap.org/claims/Group"), out message);
                 if (!string.IsNullOrEmpty(message))
                 {
                     throw new Exception(message);
@@ -154,7 +154,7 @@ namespace SYSATRO.AdfsGroupClaimImport
             bool isClaimrulesInvalid = false;
             txtStatus.AppendText("Opretter forbindelse til ADFS føderationspartner: " + urnOfTrustingRealm + ", vent venligst." + Environment.NewLine);
             string message;
-            var rpt = PsAdfs3.GetRelyingPartyTrustByIdentifier(txtOutgoing.Text, out message);
+            var rpt = PsAdfs2.GetRelyingPartyTrustByIdentifier(txtOutgoing.Text, out message);
             if (message != null || rpt == null)
             {
                 if (rpt == null)
@@ -168,7 +168,7 @@ namespace SYSATRO.AdfsGroupClaimImport
                 return;
             }
 
-            List<ClaimRuleExt> claimRules = PsAdfs3.ParseClaimRuleLanguageExt(rpt.IssuanceTransformRules, ref isClaimrulesInvalid);
+            List<ClaimRuleExt> claimRules = PsAdfs2.ParseClaimRuleLanguageExt(rpt.IssuanceTransformRules, out isClaimrulesInvalid);
             if (isClaimrulesInvalid)
             {
                 var dr = MessageBox.Show(this, "Kan ikke indlæse de eksistende Claims Rules, hvis du vælger at fortsætte vil de eksisterende Claim Rules blive overskrevet!\r\nVil du fortsætte?" + urnOfTrustingRealm, "Advarsel", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
@@ -180,7 +180,7 @@ namespace SYSATRO.AdfsGroupClaimImport
 
 
             var newRules = new List<ClaimRuleExt>();
-            var cd = PsAdfs3.GetClaimDescription(new Uri("http://schemas.xmlsoap.org/claims/Group"), out message);
+            var cd = PsAdfs2.GetClaimDescription(new Uri("http://schemas.xmlsoap.org/claims/Group"), out message);
             if (message != null)
             {
                 txtStatus.AppendText("Kan ikke opdatere ADFS informationen på: " + txtOutgoing.Text + ". Detaljer: " + message + Environment.NewLine); 
@@ -287,7 +287,7 @@ namespace SYSATRO.AdfsGroupClaimImport
                     if (isChangesMade)
                     {
                         rpt.IssuanceTransformRules = GetRulesString(mergedRules);
-                        PsAdfs3.SetRelyingPartyTrust(rpt, ref message);
+                        PsAdfs2.SetRelyingPartyTrust(rpt, out message);
                         if (message != null)
                             throw new Exception(message);
                     }
@@ -368,7 +368,7 @@ namespace SYSATRO.AdfsGroupClaimImport
             }
             else{ return;}
             string message;
-            var rpt = PsAdfs3.GetRelyingPartyTrustByIdentifier(txtOutgoing.Text, out message);
+            var rpt = PsAdfs2.GetRelyingPartyTrustByIdentifier(txtOutgoing.Text, out message);
             if (message != null || rpt == null)
             {
                 if (rpt == null)
@@ -382,7 +382,7 @@ namespace SYSATRO.AdfsGroupClaimImport
                 return;
             }
 
-            List<ClaimRuleExt> existingClaimRules = PsAdfs3.ParseClaimRuleLanguageExt(rpt.IssuanceTransformRules, ref isClaimsRulesInvalid);
+            List<ClaimRuleExt> existingClaimRules = PsAdfs2.ParseClaimRuleLanguageExt(rpt.IssuanceTransformRules, out isClaimsRulesInvalid);
             if (isClaimsRulesInvalid)
             {
                 var dr = MessageBox.Show(this, "Kan ikke indlæse de eksistende Claims Rules, hvis du vælger at fortsætte vil de eksisterende Claim Rules blive overskrevet!\r\nVil du fortsætte?" + outgoingRealm, "Advarsel", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
@@ -404,7 +404,7 @@ namespace SYSATRO.AdfsGroupClaimImport
                     var cdUri = new Uri(Path.Combine(claimPrefix, adProperty.PropertyName));
 
                     txtStatus.AppendText("Henter: " + cdUri.AbsoluteUri + Environment.NewLine);
-                    var cd = PsAdfs3.GetClaimDescription(cdUri, out message);
+                    var cd = PsAdfs2.GetClaimDescription(cdUri, out message);
                     if (!string.IsNullOrEmpty(message))
                     {
                         throw new ApplicationException("Custom claim must exist: " + adProperty.PropertyName, new Exception(message));
@@ -418,7 +418,7 @@ namespace SYSATRO.AdfsGroupClaimImport
                             Name = adProperty.PropertyName, 
                             Notes = "Claim til DMP (AD-attribut, der benyttes til federation.cyvotra.dk)" };
                         txtStatus.AppendText("Tilføjer Claim Description: " + cd.ClaimType.AbsoluteUri + Environment.NewLine);
-                        PsAdfs3.AddClaimDescription(cd, ref message);
+                        PsAdfs2.AddClaimDescription(cd, out message);
                         if (!string.IsNullOrEmpty(message))
                         {
                             throw new ApplicationException("Failed to add Claim Description: " + adProperty.PropertyName, new Exception(message));
@@ -500,7 +500,7 @@ namespace SYSATRO.AdfsGroupClaimImport
                 if (isChangesMade)
                 {
                     rpt.IssuanceTransformRules = GetRulesString(mergedRules);
-                    PsAdfs3.SetRelyingPartyTrust(rpt, ref message);
+                    PsAdfs2.SetRelyingPartyTrust(rpt, out message);
                     if (!string.IsNullOrEmpty(message))
                     {
                         throw new ApplicationException("Error when saving (Claim Rule) to : " + txtOutgoing.Text +". Detaljer:"+message, new Exception(message));

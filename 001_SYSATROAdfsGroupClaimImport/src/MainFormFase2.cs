@@ -189,7 +189,7 @@ namespace SYSATRO.AdfsGroupClaimImport
             try
             {
                 string errorText;
-                Adfs2.Resources.Properties federationServiceProperties = PsAdfs3.GetProperties(out errorText);
+                Adfs2.Resources.Properties federationServiceProperties = PsAdfs2.GetProperties(out errorText);
                 if (!string.IsNullOrEmpty(errorText))
                 {
                     throw new Exception(errorText);
@@ -263,7 +263,7 @@ namespace SYSATRO.AdfsGroupClaimImport
 
             try
             {
-                Adfs2.Resources.ClaimDescription groupClaimDescription = PsAdfs3.GetClaimDescription(new Uri(customClaimUri), out errorText);
+                Adfs2.Resources.ClaimDescription groupClaimDescription = PsAdfs2.GetClaimDescription(new Uri(customClaimUri), out errorText);
                 if (!string.IsNullOrEmpty(errorText))
                 {
                     MessageBox.Show(
@@ -281,7 +281,7 @@ namespace SYSATRO.AdfsGroupClaimImport
                 }
                 try
                 {
-                    RelyingPartyTrust rpt = PsAdfs3.GetRelyingPartyTrustByIdentifier(txtOutgoing.Text, out errorText);
+                    RelyingPartyTrust rpt = PsAdfs2.GetRelyingPartyTrustByIdentifier(txtOutgoing.Text, out errorText);
                     if (errorText != null || rpt == null)
                     {
                         if (rpt == null)
@@ -297,7 +297,7 @@ namespace SYSATRO.AdfsGroupClaimImport
 
                     try
                     {
-                        List<ClaimRuleExt> incomingClaimsRules = PsAdfs3.ParseClaimRuleLanguageExt(rpt.IssuanceTransformRules, ref clRulesExtractedOk);
+                        List<ClaimRuleExt> incomingClaimsRules = PsAdfs2.ParseClaimRuleLanguageExt(rpt.IssuanceTransformRules, out clRulesExtractedOk);
 
                         // When the existing rules cannot be parsed, the user decides whether to go
                         // on. The warning states that continuing overwrites the existing rules.
@@ -430,7 +430,7 @@ namespace SYSATRO.AdfsGroupClaimImport
                                 if (rulesUpdated)
                                 {
                                     rpt.IssuanceTransformRules = GetRulesString(incomingArr);
-                                    PsAdfs3.SetRelyingPartyTrust(rpt, ref errorText);
+                                    PsAdfs2.SetRelyingPartyTrust(rpt, out errorText);
                                     // A non-null error text is turned into an exception, so the
                                     // catch below reports it in the status box.
                                     if (errorText != null) throw new Exception(errorText);
@@ -557,7 +557,7 @@ namespace SYSATRO.AdfsGroupClaimImport
             {
                 txtStatus.AppendText("Opretter forbindelse til ADFS føderationspartner: " + urnOfTrustingRealm + ", vent venligst." + Environment.NewLine);
                 string errorText;
-                RelyingPartyTrust rpt = PsAdfs3.GetRelyingPartyTrustByIdentifier(txtOutgoing.Text, out errorText);
+                RelyingPartyTrust rpt = PsAdfs2.GetRelyingPartyTrustByIdentifier(txtOutgoing.Text, out errorText);
                 if (errorText != null || rpt == null)
                 {
                     if (rpt == null)
@@ -571,7 +571,7 @@ namespace SYSATRO.AdfsGroupClaimImport
                 }
                 else
                 {
-                    List<ClaimRuleExt> incomingClaimsRules = PsAdfs3.ParseClaimRuleLanguageExt(rpt.IssuanceTransformRules, ref clRulesExtractedOk);
+                    List<ClaimRuleExt> incomingClaimsRules = PsAdfs2.ParseClaimRuleLanguageExt(rpt.IssuanceTransformRules, out clRulesExtractedOk);
                     if (!clRulesExtractedOk)
                     {
                         DialogResult dialogResult = MessageBox.Show(this, "Kan ikke indlæse de eksistende Claims Rules, hvis du vælger at fortsætte vil de eksisterende Claim Rules blive overskrevet!\r\nVil du fortsætte?" + urnOfTrustingRealm, "Advarsel", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
@@ -597,7 +597,7 @@ namespace SYSATRO.AdfsGroupClaimImport
                         var uri = new Uri(customClaim.ClaimType);
                         txtStatus.AppendText("Henter: " + uri.AbsoluteUri + Environment.NewLine);
                         // claim
-                        Adfs2.Resources.ClaimDescription claimDescription = PsAdfs3.GetClaimDescription(uri, out errorText);
+                        Adfs2.Resources.ClaimDescription claimDescription = PsAdfs2.GetClaimDescription(uri, out errorText);
                         if (!string.IsNullOrEmpty(errorText))
                         {
                             // A lookup error ends the whole import at this item. Claim
@@ -620,7 +620,7 @@ namespace SYSATRO.AdfsGroupClaimImport
                                 Notes = "Claim til Fabrikam (AD-attribut, der benyttes til federation.contoso.example)"
                             };
                             txtStatus.AppendText("Tilføjer Claim Description: " + claimDescription.ClaimType.AbsoluteUri + Environment.NewLine);
-                            PsAdfs3.AddClaimDescription(claimDescription, ref errorText);
+                            PsAdfs2.AddClaimDescription(claimDescription, out errorText);
                             if (!string.IsNullOrEmpty(errorText))
                             {
                                 throw new ApplicationException("Failed to add Claim Description: " + customClaim.ClaimType, new Exception(errorText));
@@ -701,7 +701,7 @@ namespace SYSATRO.AdfsGroupClaimImport
                         if (rulesUpdated)
                         {
                             rpt.IssuanceTransformRules = GetRulesString(incomingArr);
-                            PsAdfs3.SetRelyingPartyTrust(rpt, ref errorText);
+                            PsAdfs2.SetRelyingPartyTrust(rpt, out errorText);
                             if (!string.IsNullOrEmpty(errorText))
                             {
                                 throw new ApplicationException("Error when saving (Claim Rule) to : " + txtOutgoing.Text + ". Detaljer:" + errorText, new Exception(errorText));
@@ -738,7 +738,7 @@ namespace SYSATRO.AdfsGroupClaimImport
                     var uri = new Uri(currentClaim.ClaimType);
                     txtStatus.AppendText("Henter: " + uri.AbsoluteUri + Environment.NewLine);
                     // claim
-                    var claimDescriptionInfo = PsAdfs3.GetClaimDescription(uri, out errorText);
+                    var claimDescriptionInfo = PsAdfs2.GetClaimDescription(uri, out errorText);
                     if (!string.IsNullOrEmpty(errorText))
                     {
                         throw new ApplicationException("Custom claim must exist: " + currentClaim.ClaimType, new Exception(errorText));
@@ -755,7 +755,7 @@ namespace SYSATRO.AdfsGroupClaimImport
                             Notes = currentClaim.Notes
                         };
                         txtStatus.AppendText("Tilføjer Claim Description: " + claimDescriptionInfo.ClaimType.AbsoluteUri + Environment.NewLine);
-                        PsAdfs3.AddClaimDescription(claimDescriptionInfo, ref errorText);
+                        PsAdfs2.AddClaimDescription(claimDescriptionInfo, out errorText);
                         if (!string.IsNullOrEmpty(errorText))
                         {
                             throw new ApplicationException("Failed to add Claim Description: " + currentClaim.ClaimType, new Exception(errorText));
