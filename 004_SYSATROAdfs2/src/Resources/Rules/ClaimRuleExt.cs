@@ -11,13 +11,17 @@ namespace SYSATRO.Adfs2.Resources.Rules
     public class ClaimRuleExt : ClaimRule
     {
         private readonly string ruleText;
+        private readonly ClaimRule parsed;
 
         public ClaimRuleExt(StringBuilder ruleText)
         {
             if (ruleText == null)
                 throw new ArgumentNullException("ruleText");
             this.ruleText = ruleText.ToString();
-            RuleName = Parsed().RuleName;
+            bool success;
+            List<ClaimRule> rules = PsAdfs2.ParseClaimRuleLanguage(this.ruleText, out success);
+            parsed = rules.Count > 0 ? rules[0] : new ClaimRule();
+            RuleName = parsed.RuleName;
         }
 
         public int Order { get; set; }
@@ -32,7 +36,6 @@ namespace SYSATRO.Adfs2.Resources.Rules
         {
             if (claimDescriptions == null)
                 throw new ArgumentNullException("claimDescriptions");
-            ClaimRule parsed = Parsed();
             RuleTemplate = parsed.RuleTemplate;
             RuleName = parsed.RuleName;
             RuleCondition = parsed.RuleCondition;
@@ -52,13 +55,6 @@ namespace SYSATRO.Adfs2.Resources.Rules
         public override string ToString()
         {
             return ToClaimRuleString();
-        }
-
-        private ClaimRule Parsed()
-        {
-            bool success;
-            List<ClaimRule> rules = PsAdfs2.ParseClaimRuleLanguage(ruleText, out success);
-            return rules.Count > 0 ? rules[0] : new ClaimRule();
         }
     }
 }
