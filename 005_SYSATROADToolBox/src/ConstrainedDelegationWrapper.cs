@@ -30,8 +30,9 @@ namespace SYSATRO.ADToolBox {
       m_UserPrincipalName = userPrincipalName;
       // Building an identity from a principal name alone is what requires the user-principal-name
       // form checked above.
-      WindowsIdentity identity = new WindowsIdentity (userPrincipalName);
-      m_Context = identity.Impersonate ();
+      using (WindowsIdentity identity = new WindowsIdentity (userPrincipalName)) {
+        m_Context = identity.Impersonate ();
+      }
     }
     #endregion
 

@@ -165,6 +165,8 @@ namespace SYSATRO.ADToolBox
                         eventHandler("Error updating object: " + sr.Path + ": " + ex.Message);
                     }
                 }
+                result.Dispose();
+                ds.Dispose();
                 //
                 return count;
             }
@@ -815,7 +817,8 @@ namespace SYSATRO.ADToolBox
                     if (compare == 0)
                     {
                         // SID exist in the security descriptor
-                        if ((ruleToCheck.ObjectType == rule.ObjectType) &&
+                        if ((ruleToCheck.ActiveDirectoryRights == rule.ActiveDirectoryRights) &&
+                            (ruleToCheck.ObjectType == rule.ObjectType) &&
                             (ruleToCheck.InheritedObjectType == rule.InheritedObjectType) &&
                             (ruleToCheck.InheritanceType == rule.InheritanceType) &&
                             (ruleToCheck.AccessControlType == rule.AccessControlType))
@@ -886,9 +889,12 @@ namespace SYSATRO.ADToolBox
                                                                       configurationEntry,
                                                                       "sAMAccountName");
             //
-            if ((collection != null) &&
-                (collection.Count > 0))
-                return true;
+            using (collection)
+            {
+                if ((collection != null) &&
+                    (collection.Count > 0))
+                    return true;
+            }
             //
             return false;
         }
@@ -901,9 +907,12 @@ namespace SYSATRO.ADToolBox
         public static bool UPNLogin(ADToolBoxConfigurationEntry configurationEntry)
         {
             if (configurationEntry == null)
-                throw new ArgumentNullException("Parameter cannot be null", "configurationEntry");
+                throw new ArgumentNullException("configurationEntry", "Parameter cannot be null");
+            // With impersonation no user name is configured, and no user has an empty UPN.
+            if (string.IsNullOrEmpty(configurationEntry.UserName))
+                return false;
             //
-            string filter = string.Format("(&{0}({1}={2}))", LDAPSearchFilters.AllUsers, "userPrincipalName", configurationEntry.UserName);
+            string filter = string.Format("(&{0}({1}={2}))", LDAPSearchFilters.AllUsers, "userPrincipalName", EscapeLdapFilterValue(configurationEntry.UserName));
             //
             List<User> users = GetUsersInContainer(configurationEntry.DomainRoot, filter, SearchScope.Subtree, configurationEntry);
             // Any number of matching users, even more than one, counts as enabled.
@@ -951,7 +960,10 @@ namespace SYSATRO.ADToolBox
                                                                       configurationEntry,
                                                                       "sAMAccountName");
             //
-            return collection.Count > 0;
+            using (collection)
+            {
+                return collection.Count > 0;
+            }
         }
 
         /// <summary>
@@ -1112,14 +1124,17 @@ namespace SYSATRO.ADToolBox
             // Every match becomes a User. A match that is not a user but passes a caller-supplied
             // filter must still carry a single distinguishedName and sAMAccountName value, or the
             // reads below throw and stop the whole list.
-            foreach (SearchResult result in collection)
+            using (collection)
             {
-                User user = new User();
-                user.DistinguishedName = GetSingleStringPropertyFromResultProperties(result.Properties, "distinguishedName", false);
-                user.SAMAccountName = GetSingleStringPropertyFromResultProperties(result.Properties, "sAMAccountName", false);
-                GetCustomAttributes(result.Properties, user, customAttributes);
-                //
-                returnUsers.Add(user);
+                foreach (SearchResult result in collection)
+                {
+                    User user = new User();
+                    user.DistinguishedName = GetSingleStringPropertyFromResultProperties(result.Properties, "distinguishedName", false);
+                    user.SAMAccountName = GetSingleStringPropertyFromResultProperties(result.Properties, "sAMAccountName", false);
+                    GetCustomAttributes(result.Properties, user, customAttributes);
+                    //
+                    returnUsers.Add(user);
+                }
             }
             //
             return returnUsers;
@@ -1433,14 +1448,17 @@ namespace SYSATRO.ADToolBox
                                                                       configurationEntry,
                                                                       customAttributes);
             List<OU> returnOUs = new List<OU>();
-            foreach (SearchResult result in collection)
+            using (collection)
             {
-                OU ou = new OU();
-                ou.DistinguishedName = GetSingleStringPropertyFromResultProperties(result.Properties, "distinguishedName", false);
-                ou.OUName = GetSingleStringPropertyFromResultProperties(result.Properties, "ou", false);
-                GetCustomAttributes(result.Properties, ou, customAttributes);
-                //
-                returnOUs.Add(ou);
+                foreach (SearchResult result in collection)
+                {
+                    OU ou = new OU();
+                    ou.DistinguishedName = GetSingleStringPropertyFromResultProperties(result.Properties, "distinguishedName", false);
+                    ou.OUName = GetSingleStringPropertyFromResultProperties(result.Properties, "ou", false);
+                    GetCustomAttributes(result.Properties, ou, customAttributes);
+                    //
+                    returnOUs.Add(ou);
+                }
             }
             //
             return returnOUs;
@@ -1748,14 +1766,17 @@ namespace SYSATRO.ADToolBox
                                                                       configurationEntry,
                                                                       customAttributes);
             List<Group> returnGroups = new List<Group>();
-            foreach (SearchResult result in collection)
+            using (collection)
             {
-                Group group = new Group();
-                group.DistinguishedName = GetSingleStringPropertyFromResultProperties(result.Properties, "distinguishedName", false);
-                group.Name = GetSingleStringPropertyFromResultProperties(result.Properties, "name", false);
-                GetCustomAttributes(result.Properties, group, customAttributes);
-                //
-                returnGroups.Add(group);
+                foreach (SearchResult result in collection)
+                {
+                    Group group = new Group();
+                    group.DistinguishedName = GetSingleStringPropertyFromResultProperties(result.Properties, "distinguishedName", false);
+                    group.Name = GetSingleStringPropertyFromResultProperties(result.Properties, "name", false);
+                    GetCustomAttributes(result.Properties, group, customAttributes);
+                    //
+                    returnGroups.Add(group);
+                }
             }
             //
             return returnGroups;
@@ -2092,7 +2113,7 @@ namespace SYSATRO.ADToolBox
         /// </summary>
         /// <param name="value">The value to escape</param>
         /// <returns>The escaped value</returns>
-        private static string EscapeLdapFilterValue(string value)
+        public static string EscapeLdapFilterValue(string value)
         {
             // This escapes the five characters that carry meaning inside an LDAP filter value,
             // each as a backslash followed by two hex digits. For example, "a*b" becomes "a\2ab",
@@ -2146,7 +2167,7 @@ namespace SYSATRO.ADToolBox
         {
             // The DirectoryEntry is disposed when this method returns, but the
             // SearchResultCollection it produced is handed back to the caller. Callers enumerate
-            // it afterwards and never dispose it.
+            // it afterwards and dispose it.
             using (DirectoryEntry de = GetDirectoryEntryByDN(containerDistinguishedName,
                                                              configurationEntry))
             {

@@ -166,14 +166,18 @@ namespace SYSATRO.ADToolBox
          }
 
 
+        /// <summary>
+        /// Numbered as the namespace's UserPasswordStatus, so a stored number means the same
+        /// status in both.
+        /// </summary>
         public enum UserPasswordStatus
         {
-            UserLockedOut,
-            UserDisabled,
-            PasswordExpired,
-            PasswordExpiring,
-            PasswordNeverExpires,
-            PasswordChangeDetected
+            UserLockedOut = 1,
+            UserDisabled = 0,
+            PasswordExpired = 4,
+            PasswordExpiring = 3,
+            PasswordNeverExpires = 2,
+            PasswordChangeDetected = 5
         }
     }
 }

@@ -86,6 +86,8 @@ namespace Security.Tests.ADToolBox
             Assert.True(LDAPHelper.UPNLogin(upnEntry));
             // Samba binds Administrator by this name, but the account has no userPrincipalName.
             Assert.False(LDAPHelper.UPNLogin(entry));
+            upnEntry.UserName = @"CONTOSOINT\testuser1";
+            Assert.False(LDAPHelper.UPNLogin(upnEntry));
         }
 
         [Fact]

@@ -19,6 +19,8 @@ namespace Security.Tests.ADToolBox
             Assert.Equal(UserUtilities.UserPasswordStatus.PasswordExpiring, UserUtilities.GetUserPasswordStatus(Normal, setToday, 42));
             Assert.Equal(UserUtilities.UserPasswordStatus.PasswordExpired, UserUtilities.GetUserPasswordStatus(Normal, DateTime.Now.AddDays(-43).ToFileTime(), 42));
             Assert.Equal(UserUtilities.UserPasswordStatus.PasswordExpiring, UserUtilities.GetUserPasswordStatus(Normal, 0, 42));
+            Assert.Equal((int)UserPasswordStatus.UserLockedOut, (int)UserUtilities.GetUserPasswordStatus(Normal | 0x10, setToday, 42));
+            Assert.Equal((int)UserPasswordStatus.UserDisabled, (int)UserUtilities.GetUserPasswordStatus(Normal | 0x2, setToday, 42));
         }
 
         [Fact]
