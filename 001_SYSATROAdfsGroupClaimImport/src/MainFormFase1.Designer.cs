@@ -233,7 +233,7 @@ namespace SYSATRO.AdfsGroupClaimImport
                                 continue;
                             }
 
-                            if (((ClaimRuleExt) rule).RuleName.Equals(newRule.RuleName,
+                            if (newRule.RuleName.Equals(((ClaimRuleExt) rule).RuleName,
                                 StringComparison.InvariantCultureIgnoreCase))
                             {
                                 var currentRuleString = ((ClaimRuleExt)rule).ToClaimRuleString();
@@ -455,7 +455,7 @@ namespace SYSATRO.AdfsGroupClaimImport
                         continue;
                     }
 
-                    if (((ClaimRuleExt)rule).RuleName.Equals(LDAPRuleExt.RuleName,
+                    if (LDAPRuleExt.RuleName.Equals(((ClaimRuleExt)rule).RuleName,
                         StringComparison.InvariantCultureIgnoreCase))
                     {
                         var currentRuleString = ((ClaimRuleExt)rule).ToClaimRuleString();
@@ -546,8 +546,9 @@ namespace SYSATRO.AdfsGroupClaimImport
                     if (RadioGroupClaims.Checked)
                     {
                         var serializer = new XmlSerializer(typeof(List<AdfsGroupClaim>));
-                        var reader = XmlReader.Create(File.OpenRead(selectedFile), new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore, XmlResolver = null });
-                        var xlist = (List<AdfsGroupClaim>)serializer.Deserialize(reader);
+                        List<AdfsGroupClaim> xlist;
+                        using (var reader = XmlReader.Create(File.OpenRead(selectedFile), new XmlReaderSettings { CloseInput = true, DtdProcessing = DtdProcessing.Ignore, XmlResolver = null }))
+                            xlist = (List<AdfsGroupClaim>)serializer.Deserialize(reader);
                         xlist.Sort(new AdfsGroupClaimComparer());
 
                         groupBoxDetails.Enabled = true;
@@ -562,8 +563,9 @@ namespace SYSATRO.AdfsGroupClaimImport
                     else if (RadioCustomClaims.Checked)
                     {
                         var serializer = new XmlSerializer(typeof (List<ADPropertyMapping>));
-                        var reader = XmlReader.Create(File.OpenRead(selectedFile), new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore, XmlResolver = null });
-                        var xlist = (List<ADPropertyMapping>)serializer.Deserialize(reader);
+                        List<ADPropertyMapping> xlist;
+                        using (var reader = XmlReader.Create(File.OpenRead(selectedFile), new XmlReaderSettings { CloseInput = true, DtdProcessing = DtdProcessing.Ignore, XmlResolver = null }))
+                            xlist = (List<ADPropertyMapping>)serializer.Deserialize(reader);
                         xlist.Sort(new ADPropertyMappingComparer());
 
                         groupBoxDetails.Enabled = true;

@@ -318,13 +318,13 @@ namespace SYSATRO.AdfsGroupClaimImport
                             foreach (ListViewItem item in listView.Items)
                             {
                                 agc = (AdfsGroupClaim)item.Tag;
-                                if (agc != null && agc.GroupClaimName.Equals(sourceClaimValue))
+                                if (agc != null && agc.GroupClaimName.Equals(groupName.Key))
                                     break;
                             }
                             if (agc == null) return;
                             try
                             {
-                                var grpCol = LDAPHelper.GetGroupsInContainer(ouPath, "(&(objectClass=group)(sAMAccountName=" + sourceClaimValue + "))", SearchScope.OneLevel, "objectSid");
+                                var grpCol = LDAPHelper.GetGroupsInContainer(ouPath, "(&(objectClass=group)(sAMAccountName=" + LDAPHelper.EscapeLdapFilterValue(sourceClaimValue) + "))", SearchScope.OneLevel, "objectSid");
                                 // A group not found directly under ouPath yields no rule and no
                                 // message. Only the exceptions caught below are logged.
                                 if (grpCol.Count > 0)
@@ -659,7 +659,7 @@ namespace SYSATRO.AdfsGroupClaimImport
                             newIncomingArr.Add(x);
                             idx++;
                             if (!(x is ClaimRuleExt)) continue;
-                            if (((ClaimRuleExt)x).RuleName.Equals(clRule.RuleName, StringComparison.InvariantCultureIgnoreCase))
+                            if (clRule.RuleName.Equals(((ClaimRuleExt)x).RuleName, StringComparison.InvariantCultureIgnoreCase))
                             {
                                 string s1 = ((ClaimRuleExt)x).ToClaimRuleString();
                                 string s2 = clRule.ToClaimRuleString();
@@ -851,8 +851,9 @@ namespace SYSATRO.AdfsGroupClaimImport
                     if (RadioGroupClaims.Checked)
                     {
                         var serializer = new XmlSerializer(typeof(List<AdfsGroupClaim>));
-                        Stream fs = File.OpenRead(fileName);
-                        var listItems = (List<AdfsGroupClaim>)serializer.Deserialize(fs);
+                        List<AdfsGroupClaim> listItems;
+                        using (Stream fs = File.OpenRead(fileName))
+                            listItems = (List<AdfsGroupClaim>)serializer.Deserialize(fs);
                         // Sorted so the list shows items in name order. The comparers throw on
                         // null elements and use culture-sensitive string.Compare.
                         listItems.Sort(new AdfsGroupClaimComparer());
@@ -869,8 +870,9 @@ namespace SYSATRO.AdfsGroupClaimImport
                     else if (RadioCustomClaims.Checked)
                     {
                         var serializer = new XmlSerializer(typeof(List<ADPropertyMapping>));
-                        Stream fs = File.OpenRead(fileName);
-                        var listItems = (List<ADPropertyMapping>)serializer.Deserialize(fs);
+                        List<ADPropertyMapping> listItems;
+                        using (Stream fs = File.OpenRead(fileName))
+                            listItems = (List<ADPropertyMapping>)serializer.Deserialize(fs);
                         listItems.Sort(new ADPropertyMappingComparer());
                         groupBoxDetails.Enabled = true;
                         listView.Items.Clear();
@@ -885,8 +887,9 @@ namespace SYSATRO.AdfsGroupClaimImport
                     else if (RadioButtonClaimDescriptions.Checked)
                     {
                         var serializer = new XmlSerializer(typeof (List<ClaimDescription>));
-                        Stream fs = File.OpenRead(fileName);
-                        var listItems = (List<ClaimDescription>) serializer.Deserialize(fs);
+                        List<ClaimDescription> listItems;
+                        using (Stream fs = File.OpenRead(fileName))
+                            listItems = (List<ClaimDescription>) serializer.Deserialize(fs);
                         listItems.Sort(new ClaimDescriptionComparer());
                         groupBoxDetails.Enabled = true;
                         listView.Items.Clear();

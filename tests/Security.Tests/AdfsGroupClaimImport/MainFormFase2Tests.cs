@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Security.Tests.ADToolBox;
 using Security.Tests.Adfs2;
 using SYSATRO.Adfs2;
+using SYSATRO.Adfs2.Resources;
 using Xunit;
 
 namespace Security.Tests.AdfsGroupClaimImport
@@ -98,6 +99,9 @@ namespace Security.Tests.AdfsGroupClaimImport
         [Fact]
         public void ImportAttributesMergesOneLdapRuleIntoTheRelyingParty()
         {
+            RelyingPartyTrust trust = PsAdfs2.GetRelyingPartyTrustByIdentifier("urn:federation:contoso", out error);
+            trust.IssuanceTransformRules = "c:[Type == \"http://contoso.example/claims/unnamed\"] => issue(claim = c);" + Environment.NewLine + Environment.NewLine + trust.IssuanceTransformRules;
+            PsAdfs2.SetRelyingPartyTrust(trust, out error);
             string before = TransformRules();
             driver.LoadFile("RadioCustomClaims", Path.Combine(Examples, "attributes.xml"));
             driver.Click("btnImport");
