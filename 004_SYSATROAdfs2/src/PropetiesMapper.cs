@@ -53,12 +53,17 @@ namespace SYSATRO.Adfs2
                         }
                         else if (typeof(List<Uri>) == toPropertyInfo.PropertyType && typeof(Uri[]) == propertyInfo.PropertyType)
                         {
-                            // The list takes a copy of the array's elements.
-                            toPropertyInfo.SetValue(to, new List<Uri>((Uri[])propertyInfo.GetValue(from, null)), null);
+                            // The list takes a copy of the array's elements. A null array leaves
+                            // the target unchanged.
+                            var uriArray = (Uri[])propertyInfo.GetValue(from, null);
+                            if (uriArray != null)
+                                toPropertyInfo.SetValue(to, new List<Uri>(uriArray), null);
                         }
                         else if (typeof(List<String>) == toPropertyInfo.PropertyType && typeof(String[]) == propertyInfo.PropertyType)
                         {
-                            toPropertyInfo.SetValue(to, new List<String>((String[])propertyInfo.GetValue(from, null)), null);
+                            var stringArray = (String[])propertyInfo.GetValue(from, null);
+                            if (stringArray != null)
+                                toPropertyInfo.SetValue(to, new List<String>(stringArray), null);
                         }
                         else if (typeof(Boolean?) == toPropertyInfo.PropertyType)
                         {
@@ -175,11 +180,14 @@ namespace SYSATRO.Adfs2
                                         break;
                                     // Any other differing type is built from its parameterless
                                     // constructor and filled by this same method, with no
-                                    // exclusions. A nonpublic constructor is accepted.
+                                    // exclusions. A nonpublic constructor is accepted. A null
+                                    // source leaves the target unchanged.
                                     default:
                                         // a "struct" may be recursively mapped
                                         try
                                         {
+                                            if (propertyInfo.GetValue(from, null) == null)
+                                                break;
                                             var propertyNewTarget = Activator.CreateInstance(toPropertyInfo.PropertyType, true);
                                             CopyPropertiesFrom(propertyNewTarget, propertyInfo.GetValue(from, null));
                                             toPropertyInfo.SetValue(to, propertyNewTarget, null);

@@ -693,9 +693,11 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("targetIdentifier");
             }
-            // If no single trust matches, current is null and the comparisons below throw
-            // NullReferenceException.
+            // If no single trust matches or the lookup reports an error, no Set command runs and
+            // errorDescription keeps the lookup's value.
             ClaimsProviderTrust current = GetClaimsProviderTrustByIdentifier(targetIdentifier, out errorDescription);
+            if ((current == null) || (errorDescription != null))
+                return;
             using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
             {
                 var _parameters = new Dictionary<string, object>() { { "TargetIdentifier", targetIdentifier } };
@@ -891,9 +893,11 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("targetName");
             }
-            // A name that matches no single trust leaves current null, and the comparisons below
-            // then throw.
+            // A name that matches no single trust, or a lookup error, runs no Set command and
+            // errorDescription keeps the lookup's value.
             ClaimsProviderTrust current = GetClaimsProviderTrustByName(targetName, out errorDescription);
+            if ((current == null) || (errorDescription != null))
+                return;
             using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
             {
                 var _parameters = new Dictionary<string, object>() { { "TargetName", targetName } };
@@ -2551,8 +2555,10 @@ namespace SYSATRO.Adfs2
         )
         {
             // Properties have no target key, so unlike the trust updates every parameter here is
-            // optional. A null result from Get leaves current null and the comparisons throw.
+            // optional. A null result or an error from Get runs no Set command.
             Properties current = GetProperties(out errorDescription);
+            if ((current == null) || (errorDescription != null))
+                return;
 
             using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
             {

@@ -22,6 +22,7 @@ namespace Security.Tests.Adfs2
             public string Id { get; set; }
             public int Number { get; set; }
             public string Excluded { get; set; }
+            public Source Inner { get; set; }
         }
 
         public class Target
@@ -38,6 +39,7 @@ namespace Security.Tests.Adfs2
             public Guid Id { get; set; }
             public string Number { get; set; }
             public string Excluded { get; set; }
+            public Target Inner { get; set; }
         }
 
         private static Source Filled()
@@ -90,6 +92,8 @@ namespace Security.Tests.Adfs2
             source.Values = null;
             source.Claims = null;
             source.Flag = true;
+            source.Uris = null;
+            source.Names = null;
             target.CopyPropertiesFrom(source);
 
             Assert.Equal("kept", target.Level);
@@ -98,6 +102,9 @@ namespace Security.Tests.Adfs2
             Assert.Null(target.Claims);
             Assert.True(target.Flag);
             Assert.Equal("kept out", target.Excluded);
+            Assert.Null(target.Uris);
+            Assert.Null(target.Names);
+            Assert.Null(target.Inner);
         }
     }
 }

@@ -154,6 +154,9 @@ namespace Security.Tests.Adfs2
             Assert.Empty(PsAdfs2.GetClaimsProviderTrust(out error));
             PsAdfs2.DisableClaimsProviderTrustByTargetName("Partner", out error);
             Assert.Contains("was not found", error);
+            PsAdfs2.SetClaimsProviderTrust(read, out error);
+            PsAdfs2.SetClaimsProviderTrust("Partner", read, out error);
+            Assert.Empty(PsAdfs2.GetClaimsProviderTrust(out error));
         }
 
         [Fact]
