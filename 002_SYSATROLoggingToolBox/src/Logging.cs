@@ -44,9 +44,8 @@ namespace SYSATRO.LoggingToolBox
                 else if (configFileName.StartsWith("[AssemblyPath]", StringComparison.InvariantCultureIgnoreCase))
                 {
                     string appLocation = System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().CodeBase).LocalPath);
-                    // Replace here is case-sensitive, while the StartsWith test above ignores
-                    // case, so a differently cased token passes the test but is left in the path.
-                    configFileName = configFileName.Replace("[AssemblyPath]", appLocation);
+                    // The token is matched in any letter case, as by the StartsWith test above.
+                    configFileName = appLocation + configFileName.Substring("[AssemblyPath]".Length);
                 }
 
                 // Try to load the configuration file
@@ -204,19 +203,19 @@ namespace SYSATRO.LoggingToolBox
                 // Add user Information if HTTP User is presented
                 if (System.Web.HttpContext.Current != null)
                 {
-                    // The web user is taken first, but a Windows identity found below overwrites
-                    // it.
+                    // The web user is taken first; a Windows identity found below is used only
+                    // when there is none.
                     if (System.Web.HttpContext.Current.User != null)
                         user = System.Web.HttpContext.Current.User.Identity.Name;
 
                     if (System.Web.HttpContext.Current.Request != null)
-                       ipAddress = string.Format(" {0}", System.Web.HttpContext.Current.Request.UserHostAddress);
+                       ipAddress = string.Format("{0} ", System.Web.HttpContext.Current.Request.UserHostAddress);
                 }
 
                 // Add Local Windows User if presented
                 System.Security.Principal.WindowsIdentity windowsIdentity = System.Security.Principal.WindowsIdentity.GetCurrent();
-                // When a Windows identity exists its name wins over the web user name.
-                if (windowsIdentity != null)
+                // A Windows identity names the user only when no web user was found.
+                if (windowsIdentity != null && (user == "N/A" || string.IsNullOrEmpty(user)))
                     user = windowsIdentity.Name;
 
                 return string.Format("{0}{1}: {2}", ipAddress, user, logString);           
