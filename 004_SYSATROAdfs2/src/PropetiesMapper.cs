@@ -186,10 +186,11 @@ namespace SYSATRO.Adfs2
                                         // a "struct" may be recursively mapped
                                         try
                                         {
-                                            if (propertyInfo.GetValue(from, null) == null)
+                                            var sourceValue = propertyInfo.GetValue(from, null);
+                                            if (sourceValue == null)
                                                 break;
                                             var propertyNewTarget = Activator.CreateInstance(toPropertyInfo.PropertyType, true);
-                                            CopyPropertiesFrom(propertyNewTarget, propertyInfo.GetValue(from, null));
+                                            CopyPropertiesFrom(propertyNewTarget, sourceValue);
                                             toPropertyInfo.SetValue(to, propertyNewTarget, null);
                                         }
                                         catch(Exception e)
