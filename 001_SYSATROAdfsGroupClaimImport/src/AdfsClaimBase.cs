@@ -1,4 +1,3 @@
-using SYSATRO.Adfs2;
 using System;
 
 namespace SYSATRO.AdfsGroupClaimImport

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace SYSATRO.AdfsGroupClaimImport
 {
-    public class AdfsGroupClaimComparer : System.Collections.Generic.IComparer<AdfsGroupClaim>
+    public class AdfsGroupClaimComparer : IComparer<AdfsGroupClaim>
     {
         #region IComparer<AdfsGroupClaim> Members
 
@@ -17,7 +17,7 @@ namespace SYSATRO.AdfsGroupClaimImport
             if (lhs == null) return -1;
             if (rhs == null) return 1;
 
-            return string.Compare(lhs.GroupClaimName, rhs.GroupClaimName, System.StringComparison.InvariantCultureIgnoreCase);
+            return string.Compare(lhs.GroupClaimName, rhs.GroupClaimName, StringComparison.InvariantCultureIgnoreCase);
         }
 
         #endregion

@@ -190,26 +190,26 @@ namespace SYSATRO.AdfsGroupClaimImport
 
             foreach (var kv in groupNameList)
             {
-                var upn = kv.Value;
+                var adGroupName = kv.Value;
                 try
                 {
-                    var groups = LDAPHelper.GetGroupsInContainer(ouPath, "(&(objectClass=group)(sAMAccountName=" + EscapeLdapFilterValue(upn) + "))", System.DirectoryServices.SearchScope.OneLevel, new string[] { "objectSid" });
+                    var groups = LDAPHelper.GetGroupsInContainer(ouPath, "(&(objectClass=group)(sAMAccountName=" + EscapeLdapFilterValue(adGroupName) + "))", System.DirectoryServices.SearchScope.OneLevel, new string[] { "objectSid" });
                     if (groups.Count > 0)
                     {
 
                         var sidBytes = (byte[])((Dictionary<string, object>)groups[0].Attributes)["objectSid"];
-                        var groupName = upn;
+                        var groupName = adGroupName;
                         if (_prefixString.Length > 0)
                             groupName = groupName.Substring(_prefixString.Length);
                         var sid = new SecurityIdentifier(sidBytes, 0);
-                        newRules.Add(new ClaimRuleExt(new StringBuilder(new EmitGroupClaimsRule { RuleName = upn, Sid=sid.ToString(),OutgoingClaimDescription = cd, OutgoingClaimValue = groupName}.ToString())));
+                        newRules.Add(new ClaimRuleExt(new StringBuilder(new EmitGroupClaimsRule { RuleName = adGroupName, Sid=sid.ToString(),OutgoingClaimDescription = cd, OutgoingClaimValue = groupName}.ToString())));
                     }
 
 
                 }
                 catch (Exception exp)
                 {
-                    txtStatus.AppendText("Kan ikke mappe gruppen: " + upn + ". Detaljer: " + exp.Message + Environment.NewLine);                    
+                    txtStatus.AppendText("Kan ikke mappe gruppen: " + adGroupName + ". Detaljer: " + exp.Message + Environment.NewLine);                    
                 }
             }
 
@@ -218,7 +218,7 @@ namespace SYSATRO.AdfsGroupClaimImport
                 try
                 {
                     var mergedRules =
-                        new List<object>((IEnumerable<object>)claimRules.ToArray());
+                        new List<object>(claimRules.ToArray());
                     int idx = -1;
                     bool isChangesMade = false;
                     var ruleList = new List<object>();
@@ -309,7 +309,7 @@ namespace SYSATRO.AdfsGroupClaimImport
             var ouPath = txtOU.Text;
             if (string.IsNullOrEmpty(ouPath))
             {
-                DialogResult t = MessageBox.Show(this, "Indtast distinguished name på den container som rollerne skal oprettes i", "Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                MessageBox.Show(this, "Indtast distinguished name på den container som rollerne skal oprettes i", "Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return;
             }
 
@@ -441,7 +441,7 @@ namespace SYSATRO.AdfsGroupClaimImport
                 var LDAPRuleExt = new ClaimRuleExt(new StringBuilder(LDAPRule.ToString()));
 
 
-                var mergedRules = new List<object>((IEnumerable<object>)existingClaimRules.ToArray());
+                var mergedRules = new List<object>(existingClaimRules.ToArray());
                 int idx = -1;
                 bool isChangesMade = false;
                 var ruleList = new List<object>();

@@ -117,7 +117,7 @@ namespace SYSATRO.AdfsGroupClaimImport
         private Button btnTest;
         private OpenFileDialog openFileDialog;
         /// <summary>
-        /// Construtor
+        /// Constructor
         /// </summary>
         public MainFormFase2()
         {
@@ -259,24 +259,24 @@ namespace SYSATRO.AdfsGroupClaimImport
             string errorText;
             // A missing setting makes new Uri throw below. The outermost catch then logs it as a
             // ClaimDescription lookup failure.
-            string customClaimUri = ConfigurationManager.AppSettings["default_claim_description"];
+            string groupClaimDescriptionUri = ConfigurationManager.AppSettings["default_claim_description"];
 
             try
             {
-                Adfs2.Resources.ClaimDescription groupClaimDescription = PsAdfs2.GetClaimDescription(new Uri(customClaimUri), out errorText);
+                Adfs2.Resources.ClaimDescription groupClaimDescription = PsAdfs2.GetClaimDescription(new Uri(groupClaimDescriptionUri), out errorText);
                 if (!string.IsNullOrEmpty(errorText))
                 {
                     MessageBox.Show(
                         this,
                         string.Concat(
-                            "Kan ikke finde Claim Description (Group) - ", customClaimUri, " i ADFS: ", urnOfTrustingRealm, ". Detaljer: ", errorText), "Advarsel", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                            "Kan ikke finde Claim Description (Group) - ", groupClaimDescriptionUri, " i ADFS: ", urnOfTrustingRealm, ". Detaljer: ", errorText), "Advarsel", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     // Without the group claim description no rule can be built, so nothing is
                     // changed.
                     return;
                 }
                 if (groupClaimDescription == null)
                 {
-                    MessageBox.Show(this, "Kan ikke finde Claim Description (Group) - " + customClaimUri + " i ADFS: " + urnOfTrustingRealm, "Advarsel", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    MessageBox.Show(this, "Kan ikke finde Claim Description (Group) - " + groupClaimDescriptionUri + " i ADFS: " + urnOfTrustingRealm, "Advarsel", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return;
                 }
                 try
@@ -297,7 +297,7 @@ namespace SYSATRO.AdfsGroupClaimImport
 
                     try
                     {
-                        List<ClaimRuleExt> incomingClaimsRules = PsAdfs2.ParseClaimRuleLanguageExt(rpt.IssuanceTransformRules, out clRulesExtractedOk);
+                        List<ClaimRuleExt> existingClaimRules = PsAdfs2.ParseClaimRuleLanguageExt(rpt.IssuanceTransformRules, out clRulesExtractedOk);
 
                         // When the existing rules cannot be parsed, the user decides whether to go
                         // on. The warning states that continuing overwrites the existing rules.
@@ -309,7 +309,7 @@ namespace SYSATRO.AdfsGroupClaimImport
                         txtStatus.AppendText("Opdaterer ADFS (Claim Rule) informationen på " + urnOfTrustingRealm + ", vent venligst." + Environment.NewLine);
                         // New rules, named by the prefixed group name and keyed by the group's
                         // SID.
-                        var testClaimRules = new List<ClaimRuleExt>();
+                        var newRules = new List<ClaimRuleExt>();
                         foreach (KeyValuePair<string, string> groupName in groupNameList)
                         {
                             var sourceClaimValue = groupName.Value;
@@ -324,12 +324,12 @@ namespace SYSATRO.AdfsGroupClaimImport
                             if (agc == null) return;
                             try
                             {
-                                var grpCol = LDAPHelper.GetGroupsInContainer(ouPath, "(&(objectClass=group)(sAMAccountName=" + LDAPHelper.EscapeLdapFilterValue(sourceClaimValue) + "))", SearchScope.OneLevel, "objectSid");
+                                var groups = LDAPHelper.GetGroupsInContainer(ouPath, "(&(objectClass=group)(sAMAccountName=" + LDAPHelper.EscapeLdapFilterValue(sourceClaimValue) + "))", SearchScope.OneLevel, "objectSid");
                                 // A group not found directly under ouPath yields no rule and no
                                 // message. Only the exceptions caught below are logged.
-                                if (grpCol.Count > 0)
+                                if (groups.Count > 0)
                                 {
-                                    var data = (byte[])grpCol[0].Attributes["objectSid"];
+                                    var sidBytes = (byte[])groups[0].Attributes["objectSid"];
                                     string outgoingClaimValue = sourceClaimValue;
                                     // The AD group name carries the prefix and the outgoing claim
                                     // value does not. With prefix "ABC_" and group "ABC_Admins", 4
@@ -337,14 +337,14 @@ namespace SYSATRO.AdfsGroupClaimImport
                                     if (_prefixString.Length > 0)
                                         outgoingClaimValue = outgoingClaimValue.Substring(_prefixString.Length);
 
-                                    var secIdent = new SecurityIdentifier(data, 0);
+                                    var sid = new SecurityIdentifier(sidBytes, 0);
                                     // When agc.ClaimType is empty, the outgoing claim type comes
                                     // from the default_role_claim_type setting. Otherwise it is
                                     // the group claim description looked up above.
-                                    testClaimRules.Add(new ClaimRuleExt(new StringBuilder(new EmitGroupClaimsRule
+                                    newRules.Add(new ClaimRuleExt(new StringBuilder(new EmitGroupClaimsRule
                                     {
                                         RuleName = sourceClaimValue,
-                                        Sid = secIdent.ToString(),
+                                        Sid = sid.ToString(),
                                         OutgoingClaimDescription = (!string.IsNullOrEmpty(agc.ClaimType) ? groupClaimDescription : new Adfs2.Resources.ClaimDescription
                                         {
                                             ClaimType = new Uri(ConfigurationManager.AppSettings["default_role_claim_type"])
@@ -359,7 +359,7 @@ namespace SYSATRO.AdfsGroupClaimImport
                             }
                         }
 
-                        if (testClaimRules.Count > 0)
+                        if (newRules.Count > 0)
                         {
                             try
                             {
@@ -368,49 +368,49 @@ namespace SYSATRO.AdfsGroupClaimImport
                                 // (ignoring case) replaces it in the same slot only when its text
                                 // differs. idx stays equal to the copy's index because exactly one
                                 // entry is added per pass.
-                                var incomingArr = new List<object>(incomingClaimsRules.ToArray());
+                                var mergedRules = new List<object>(existingClaimRules.ToArray());
                                 int idx = -1;
                                 bool rulesUpdated = false;
-                                var newIncomingArr = new List<object>();
-                                foreach (object x in incomingArr)
+                                var ruleList = new List<object>();
+                                foreach (object rule in mergedRules)
                                 {
-                                    newIncomingArr.Add(x);
+                                    ruleList.Add(rule);
                                     idx++;
-                                    foreach (ClaimRuleExt testCr in testClaimRules)
+                                    foreach (ClaimRuleExt newRule in newRules)
                                     {
-                                        if (!(x is ClaimRuleExt)) continue;
+                                        if (!(rule is ClaimRuleExt)) continue;
                                         // Unnamed existing rules are kept unchanged.
-                                        if (((ClaimRuleExt)x).RuleName == null) continue;
-                                        if (((ClaimRuleExt)x).RuleName.Equals(testCr.RuleName, StringComparison.InvariantCultureIgnoreCase))
+                                        if (((ClaimRuleExt)rule).RuleName == null) continue;
+                                        if (((ClaimRuleExt)rule).RuleName.Equals(newRule.RuleName, StringComparison.InvariantCultureIgnoreCase))
                                         {
-                                            var t1 = ((ClaimRuleExt)x).ToClaimRuleString();
-                                            var t2 = testCr.ToString();
+                                            var currentRuleString = ((ClaimRuleExt)rule).ToClaimRuleString();
+                                            var newRuleString = newRule.ToString();
                                             // endnu engang string compare her pga Equals i ClaimRule Class virker ikke!
-                                            if (!t1.Equals(t2))
+                                            if (!currentRuleString.Equals(newRuleString))
                                             {
-                                                txtStatus.AppendText("Opdaterer Claim Rule: " + testCr.RuleName + Environment.NewLine);
-                                                newIncomingArr[idx] = testCr;
+                                                txtStatus.AppendText("Opdaterer Claim Rule: " + newRule.RuleName + Environment.NewLine);
+                                                ruleList[idx] = newRule;
                                                 rulesUpdated = true;
                                             }
                                         }
                                     }
                                 }
 
-                                incomingArr = newIncomingArr;
+                                mergedRules = ruleList;
                                 // Second pass: a new rule whose name matches no existing rule is
                                 // appended at the end. Names that were just replaced now count as
                                 // existing, so they are not added twice.
-                                foreach (ClaimRuleExt r in testClaimRules)
+                                foreach (ClaimRuleExt newRule in newRules)
                                 {
-                                    if (r == null) continue;
+                                    if (newRule == null) continue;
                                     bool ruleExists = false;
-                                    foreach (object x in incomingArr)
+                                    foreach (object rule in mergedRules)
                                     {
-                                        if (x == null) continue;
-                                        if (x is ClaimRuleExt)
+                                        if (rule == null) continue;
+                                        if (rule is ClaimRuleExt)
                                         {
-                                            if (r.RuleName == null) continue;
-                                            if (r.RuleName.Equals(((ClaimRuleExt)x).RuleName, StringComparison.InvariantCultureIgnoreCase))
+                                            if (newRule.RuleName == null) continue;
+                                            if (newRule.RuleName.Equals(((ClaimRuleExt)rule).RuleName, StringComparison.InvariantCultureIgnoreCase))
                                             {
                                                 ruleExists = true;
                                                 break;
@@ -419,8 +419,8 @@ namespace SYSATRO.AdfsGroupClaimImport
                                     }
                                     if (!ruleExists)
                                     {
-                                        txtStatus.AppendText("Tilføjer Claim Rule: " + r.RuleName + Environment.NewLine);
-                                        incomingArr.Add(r);
+                                        txtStatus.AppendText("Tilføjer Claim Rule: " + newRule.RuleName + Environment.NewLine);
+                                        mergedRules.Add(newRule);
                                         rulesUpdated = true;
                                     }
                                 }
@@ -429,7 +429,7 @@ namespace SYSATRO.AdfsGroupClaimImport
                                 // the success line below is still logged.
                                 if (rulesUpdated)
                                 {
-                                    rpt.IssuanceTransformRules = GetRulesString(incomingArr);
+                                    rpt.IssuanceTransformRules = GetRulesString(mergedRules);
                                     PsAdfs2.SetRelyingPartyTrust(rpt, out errorText);
                                     // A non-null error text is turned into an exception, so the
                                     // catch below reports it in the status box.
@@ -437,29 +437,25 @@ namespace SYSATRO.AdfsGroupClaimImport
                                 }
                                 txtStatus.AppendText("ADFS (Claim Rule) information på " + txtOutgoing.Text + ", er blevet opdateret!" + Environment.NewLine);
                             }
-                            catch (Exception exception)
+                            catch (Exception ex)
                             {
-                                Exception ex = exception;
                                 txtStatus.AppendText("Kan ikke opdatere ADFS (Claim Rule) information på: " + txtOutgoing.Text + ". Detaljer: " + ex.Message + Environment.NewLine);
                             }
                         }
                     }
-                    catch (Exception exception)
+                    catch (Exception ex)
                     {
-                        Exception ex = exception;
                         Error("Kan ikke Parse ClaimRuleLanguage for: " + rpt.IssuanceTransformRules, ex);
                     }
                 }
-                catch (Exception exception)
+                catch (Exception ex)
                 {
-                    Exception ex = exception;
                     Error("Kan ikke hente RelyingPartyTrust: " + txtOutgoing.Text, ex);
                 }
             }
-            catch (Exception exception)
+            catch (Exception ex)
             {
-                Exception ex = exception;
-                Error("Kan ikke hente ClaimDescription: " + customClaimUri, ex);
+                Error("Kan ikke hente ClaimDescription: " + groupClaimDescriptionUri, ex);
             }
         }
 
@@ -496,7 +492,7 @@ namespace SYSATRO.AdfsGroupClaimImport
             if (string.IsNullOrEmpty(_prefixString))
             {
                 DialogResult dr = MessageBox.Show(
-                    this, "Du har ikke indtastet et præfiks, er du sikker på du vil fortsætte?", "Spørgsmål", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button2);
+                    this, "Du har ikke indtastet et præfiks, er du sikker på du vil fortsætte?", "Spørgsmål", MessageBoxButtons.YesNo, MessageBoxIcon.Information, MessageBoxDefaultButton.Button2);
                 if (dr != DialogResult.Yes)
                 {
                     return;
@@ -571,7 +567,7 @@ namespace SYSATRO.AdfsGroupClaimImport
                 }
                 else
                 {
-                    List<ClaimRuleExt> incomingClaimsRules = PsAdfs2.ParseClaimRuleLanguageExt(rpt.IssuanceTransformRules, out clRulesExtractedOk);
+                    List<ClaimRuleExt> existingClaimRules = PsAdfs2.ParseClaimRuleLanguageExt(rpt.IssuanceTransformRules, out clRulesExtractedOk);
                     if (!clRulesExtractedOk)
                     {
                         DialogResult dialogResult = MessageBox.Show(this, "Kan ikke indlæse de eksistende Claims Rules, hvis du vælger at fortsætte vil de eksisterende Claim Rules blive overskrevet!\r\nVil du fortsætte?" + urnOfTrustingRealm, "Advarsel", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
@@ -649,41 +645,41 @@ namespace SYSATRO.AdfsGroupClaimImport
                         };
                         var clRule = new ClaimRuleExt(
                             new StringBuilder(ldapRule.ToString()));
-                        var incomingArr = new List<object>(incomingClaimsRules.ToArray());
+                        var mergedRules = new List<object>(existingClaimRules.ToArray());
 
                         int idx = -1;
-                        var newIncomingArr = new List<object>();
+                        var ruleList = new List<object>();
                         bool rulesUpdated = false;
-                        foreach (object x in incomingArr)
+                        foreach (object rule in mergedRules)
                         {
-                            newIncomingArr.Add(x);
+                            ruleList.Add(rule);
                             idx++;
-                            if (!(x is ClaimRuleExt)) continue;
-                            if (clRule.RuleName.Equals(((ClaimRuleExt)x).RuleName, StringComparison.InvariantCultureIgnoreCase))
+                            if (!(rule is ClaimRuleExt)) continue;
+                            if (clRule.RuleName.Equals(((ClaimRuleExt)rule).RuleName, StringComparison.InvariantCultureIgnoreCase))
                             {
-                                string s1 = ((ClaimRuleExt)x).ToClaimRuleString();
-                                string s2 = clRule.ToClaimRuleString();
+                                string currentRuleString = ((ClaimRuleExt)rule).ToClaimRuleString();
+                                string newRuleString = clRule.ToClaimRuleString();
                                 // endnu engang string compare her pga Equals i ClaimRule Class virker ikke!
-                                if (!s1.Equals(s2))
+                                if (!currentRuleString.Equals(newRuleString))
                                 {
                                     txtStatus.AppendText("Opdaterer Claim Rule: " + ldapRule.RuleName + Environment.NewLine);
-                                    newIncomingArr[idx] = clRule;
+                                    ruleList[idx] = clRule;
                                     rulesUpdated = true;
                                 }
                             }
                         }
 
-                        incomingArr = newIncomingArr;
+                        mergedRules = ruleList;
                         // Checked after the replacement pass. A rule that was replaced or already
                         // identical counts as existing, so the rule is appended only when no rule
                         // of that name exists.
                         bool ruleExists = false;
-                        foreach (object r in incomingArr)
+                        foreach (object rule in mergedRules)
                         {
-                            if (r == null) continue;
-                            if (r is ClaimRuleExt)
+                            if (rule == null) continue;
+                            if (rule is ClaimRuleExt)
                             {
-                                if (clRule.RuleName.Equals(((ClaimRuleExt)r).RuleName, StringComparison.InvariantCultureIgnoreCase))
+                                if (clRule.RuleName.Equals(((ClaimRuleExt)rule).RuleName, StringComparison.InvariantCultureIgnoreCase))
                                 {
                                     ruleExists = true;
                                     break;                                    
@@ -694,13 +690,13 @@ namespace SYSATRO.AdfsGroupClaimImport
                         if (!ruleExists)
                         {
                             txtStatus.AppendText("Tilføjer Claim Rule: " + clRule.RuleName + Environment.NewLine);
-                            incomingArr.Add(clRule);
+                            mergedRules.Add(clRule);
                             rulesUpdated = true;
                         }
 
                         if (rulesUpdated)
                         {
-                            rpt.IssuanceTransformRules = GetRulesString(incomingArr);
+                            rpt.IssuanceTransformRules = GetRulesString(mergedRules);
                             PsAdfs2.SetRelyingPartyTrust(rpt, out errorText);
                             if (!string.IsNullOrEmpty(errorText))
                             {
@@ -854,8 +850,8 @@ namespace SYSATRO.AdfsGroupClaimImport
                         List<AdfsGroupClaim> listItems;
                         using (Stream fs = File.OpenRead(fileName))
                             listItems = (List<AdfsGroupClaim>)serializer.Deserialize(fs);
-                        // Sorted so the list shows items in name order. The comparers throw on
-                        // null elements and use culture-sensitive string.Compare.
+                        // Sorted so the list shows items in name order. The claim and attribute
+                        // comparers throw on null elements and use culture-sensitive string.Compare.
                         listItems.Sort(new AdfsGroupClaimComparer());
                         groupBoxDetails.Enabled = true;
                         listView.Items.Clear();
@@ -902,16 +898,15 @@ namespace SYSATRO.AdfsGroupClaimImport
                         }
                     }
                 }
-                catch (Exception exception)
+                catch (Exception ex)
                 {
-                    Exception ex = exception;
                     // On failure only the details box is disabled. Items from the previous
                     // successful load stay in the list, because it is cleared only after
                     // deserializing succeeds.
                     groupBoxDetails.Enabled = false;
                     MessageBox.Show(
                         this,
-                        "Filen kan ikke importeres. Verificér at du har valgt \"Import af claims\" hvis du vil importere claim description, \"Import af roller\" hvis du vil importere roller og \"Import af attributter\" når du vil importere attributter. Detaljer: " + ex.Message, "Fejl opstået", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        "Filen kan ikke importeres. Verificér at du har valgt \"Import af claims\" hvis du vil importere claim description, \"Import af roller\" hvis du vil importere roller og \"Import af attributter\" når du vil importere attributter. Detaljer: " + ex.Message, "Fejl opstået", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
         }
