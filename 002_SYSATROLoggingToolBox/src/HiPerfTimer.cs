@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 namespace SYSATRO.LoggingToolBox
 {
 	/// <summary>
-	/// This class is a timer providing high precision using Windows QueryPerfomance methods
+	/// This class is a timer providing high precision using Windows QueryPerformance methods
 	/// </summary>
 	public class HiPerfTimer
 	{
@@ -38,7 +38,7 @@ namespace SYSATRO.LoggingToolBox
 
 		#region Constructors
 		/// <summary>
-		/// Class contructor
+		/// Class constructor
 		/// </summary>
 		public HiPerfTimer()		
 		{
@@ -53,7 +53,7 @@ namespace SYSATRO.LoggingToolBox
 
 		#region Public Methods
 		/// <summary>
-		/// This method starts the perfomance counter
+		/// This method starts the performance counter
 		/// </summary>
 		public void Start()
 		{
@@ -86,7 +86,7 @@ namespace SYSATRO.LoggingToolBox
 				// Counts are converted to seconds; for example 3000000 counts at a frequency of
 				// 10000000 per second gives 0.3. Before Stop has been called this uses a stop
 				// value of zero.
-				return (double) (m_StopTime - m_StartTime) / (double)m_Frequency;
+				return (double)(m_StopTime - m_StartTime) / m_Frequency;
 			}
 		}
 		#endregion Properties

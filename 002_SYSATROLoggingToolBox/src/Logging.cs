@@ -18,7 +18,7 @@ namespace SYSATRO.LoggingToolBox
         
         /// <summary>
         /// All logging calls are done through this singleton log4net logger
-        /// It is initished in the static constructor from the XML file configured in app.config
+        /// It is initialized in the static constructor from the XML file configured in app.config
         /// </summary>
         private static ILog Log = null;
 
@@ -51,7 +51,7 @@ namespace SYSATRO.LoggingToolBox
                 // Try to load the configuration file
                 System.IO.FileInfo fileInfo = new System.IO.FileInfo(configFileName);
 
-                // Check file existance
+                // Check file existence
                 if (!fileInfo.Exists)
                     throw new ApplicationException("Log configuration file does not exist at path: " + configFileName);
 
@@ -168,9 +168,9 @@ namespace SYSATRO.LoggingToolBox
             {
                 // Writing under a source that is not yet registered may need the right to create
                 // it, which is why any failure is swallowed below.
-                System.Diagnostics.EventLog Elog = new System.Diagnostics.EventLog();
-                Elog.Source = "SYSATRO Logging Toolbox";
-                Elog.WriteEntry(message, System.Diagnostics.EventLogEntryType.Warning);
+                System.Diagnostics.EventLog eventLog = new System.Diagnostics.EventLog();
+                eventLog.Source = "SYSATRO Logging Toolbox";
+                eventLog.WriteEntry(message, System.Diagnostics.EventLogEntryType.Warning);
             }
             catch
             {

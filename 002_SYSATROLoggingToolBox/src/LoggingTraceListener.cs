@@ -22,7 +22,7 @@ namespace SYSATRO.LoggingToolBox
 	    }
 
 	    /// <summary>
-	    /// Write messafe with newline
+	    /// Write message with newline
 	    /// </summary>
 	    /// <param name="message"></param>
 	    public override void WriteLine(string message)
