@@ -1,5 +1,4 @@
 using System;
-using System.Security.Cryptography;
 using Security.Cryptography;
 
 namespace RegisterOidSha256WindowsServer2003

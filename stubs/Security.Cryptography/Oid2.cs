@@ -23,7 +23,7 @@ namespace Security.Cryptography
             Register("1.2.840.113549.1.1.13", "sha512RSA");
         }
 
-        public static string RegistryFile
+        private static string RegistryFile
         {
             get
             {
