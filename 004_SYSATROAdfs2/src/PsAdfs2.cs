@@ -54,7 +54,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentException("storeType is not valid, use LDAP, ActiveDirectory or SQL - invalid : " + storeType);
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>() { { "name", name }, { "Configuration", configuration } };
                 AddParameter(_parameters, "TypeQualifiedName", typeQualifiedName);
@@ -75,7 +75,7 @@ namespace SYSATRO.Adfs2
 
         public static List<AttributeStore> GetAttributeStore(out String errorDescription)
         {
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _return = PsHelper.InvokeCommand(runspace, "Get-ADFSAttributeStore", null, out errorDescription);
                 List<AttributeStore> _listReturn = new List<AttributeStore>();
@@ -106,7 +106,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("name");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _psParams = PsHelper.CreateParameters(new String[] { "Name" }, new object[] { name });
                 var _return = PsHelper.InvokeCommand(runspace, "Get-ADFSAttributeStore", _psParams, out errorDescription);
@@ -150,7 +150,7 @@ namespace SYSATRO.Adfs2
             AttributeStore current = GetAttributeStore(targetName, out errorDescription);
             if ((current != null) && (errorDescription == null))
             {
-                using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+                using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
                 {
                     var _parameters = new Dictionary<string, object>() { { "TargetName", targetName } };
                     if (current.Name != name)
@@ -190,7 +190,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("targetName");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetName", targetName);
@@ -242,7 +242,7 @@ namespace SYSATRO.Adfs2
             {
                 notes = String.Empty;
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 // The three flags go to the cmdlet as 1 or 0, not as bool values.
                 var _psParams = PsHelper.CreateParameters(new string[] { "name", "ClaimType", "IsAccepted", "IsOffered", "IsRequired", "Notes" }, new object[] { name, claimType, (isAccepted ? 1 : 0), (isOffered ? 1 : 0), (isRequired ? 1 : 0), notes });
@@ -255,7 +255,7 @@ namespace SYSATRO.Adfs2
         /// </summary>
         public static List<ClaimDescription> GetClaimDescription(out String errorDescription)
         {
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _return = PsHelper.InvokeCommand(runspace, "Get-ADFSClaimDescription", null, out errorDescription);
                 List<ClaimDescription> _listReturn = new List<ClaimDescription>();
@@ -286,7 +286,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("name");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _psParams = PsHelper.CreateParameters(new String[] { "Name" }, new object[] { name });
                 var _return = PsHelper.InvokeCommand(runspace, "Get-ADFSClaimDescription", _psParams, out errorDescription);
@@ -318,7 +318,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("claimType");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 // The claim type is sent as its AbsoluteUri string. With exactly one match the
                 // result is mapped, otherwise null.
@@ -382,7 +382,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("claimDescription");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 // Every field is always sent, so this call overwrites accepted, offered, required
                 // and notes as well as the name. Null notes become an empty string.
@@ -415,7 +415,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("claimDescription");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _psParams = PsHelper.CreateParameters(new String[] { "TargetClaimType", "Name", "ClaimType", "IsAccepted", "IsOffered", "IsRequired", "Notes" }, new object[] { targetClaimType, claimDescription.Name, claimDescription.ClaimType, (claimDescription.IsAccepted ? 1 : 0), (claimDescription.IsOffered ? 1 : 0), (claimDescription.IsRequired ? 1 : 0), claimDescription.Notes ?? String.Empty });
                 PsHelper.InvokeCommand(runspace, "Set-ADFSClaimDescription", _psParams, out errorDescription);
@@ -432,7 +432,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("targetClaimType");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 // The target is passed as the AbsoluteUri string, the same form the lookup by
                 // claim type uses.
@@ -456,7 +456,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("targetName");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _psParams = PsHelper.CreateParameters(new String[] { "TargetName" }, new object[] { targetName });
                 PsHelper.InvokeCommand(runspace, "Remove-ADFSClaimDescription", _psParams, out errorDescription);
@@ -517,7 +517,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("name");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>() { { "Name", name } };
                 AddParameter(_parameters, "Identifier", identifier);
@@ -561,7 +561,7 @@ namespace SYSATRO.Adfs2
 
         public static List<ClaimsProviderTrust> GetClaimsProviderTrust(out String errorDescription)
         {
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _return = PsHelper.InvokeCommand(runspace, "Get-ADFSClaimsProviderTrust", null, out errorDescription);
                 List<ClaimsProviderTrust> _listReturn = new List<ClaimsProviderTrust>();
@@ -588,7 +588,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("identifier");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _psParams = PsHelper.CreateParameters(new String[] { "Identifier" }, new object[] { identifier });
                 var _return = PsHelper.InvokeCommand(runspace, "Get-ADFSClaimsProviderTrust", _psParams, out errorDescription);
@@ -612,7 +612,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("name");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _psParams = PsHelper.CreateParameters(new String[] { "Name" }, new object[] { name });
                 var _return = PsHelper.InvokeCommand(runspace, "Get-ADFSClaimsProviderTrust", _psParams, out errorDescription);
@@ -636,7 +636,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("certificate");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _psParams = PsHelper.CreateParameters(new String[] { "Certificate" }, new object[] { certificate });
                 var _return = PsHelper.InvokeCommand(runspace, "Get-ADFSClaimsProviderTrust", _psParams, out errorDescription);
@@ -698,7 +698,7 @@ namespace SYSATRO.Adfs2
             ClaimsProviderTrust current = GetClaimsProviderTrustByIdentifier(targetIdentifier, out errorDescription);
             if ((current == null) || (errorDescription != null))
                 return;
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>() { { "TargetIdentifier", targetIdentifier } };
                 if (current.Name != name)
@@ -898,7 +898,7 @@ namespace SYSATRO.Adfs2
             ClaimsProviderTrust current = GetClaimsProviderTrustByName(targetName, out errorDescription);
             if ((current == null) || (errorDescription != null))
                 return;
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>() { { "TargetName", targetName } };
                 if (current.Name != name)
@@ -1079,7 +1079,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("targetCertificate");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>() { { "TargetCertificate", targetCertificate } };
                 AddParameter(_parameters, "Name", name);
@@ -1171,7 +1171,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("targetName");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetName", targetName);
@@ -1195,7 +1195,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentException("targetIdentifier");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetIdentifier", targetIdentifier);
@@ -1220,7 +1220,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentException("targetCertificate");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetCertificate", targetCertificate);
@@ -1291,7 +1291,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("targetName");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetName", targetName);
@@ -1315,7 +1315,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentException("targetIdentifier");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetIdentifier", targetIdentifier);
@@ -1339,7 +1339,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentException("targetCertificate");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetCertificate", targetCertificate);
@@ -1407,7 +1407,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("targetName");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetName", targetName);
@@ -1431,7 +1431,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentException("targetIdentifier");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetIdentifier", targetIdentifier);
@@ -1455,7 +1455,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentException("targetCertificate");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetCertificate", targetCertificate);
@@ -1523,7 +1523,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("targetName");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetName", targetName);
@@ -1547,7 +1547,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentException("targetIdentifier");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetIdentifier", targetIdentifier);
@@ -1571,7 +1571,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentException("targetCertificate");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetCertificate", targetCertificate);
@@ -1681,7 +1681,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("name");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>() { { "Name", name } };
                 AddParameter(_parameters, "Identifier", identifier);
@@ -1729,7 +1729,7 @@ namespace SYSATRO.Adfs2
         /// </summary>
         public static List<RelyingPartyTrust> GetRelyingPartyTrust(out String errorDescription)
         {
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _return = PsHelper.InvokeCommand(runspace, "Get-ADFSRelyingPartyTrust", null, out errorDescription);
                 List<RelyingPartyTrust> _listReturn = new List<RelyingPartyTrust>();
@@ -1758,7 +1758,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("identifier");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 //Get-ADFSRelyingPartyTrust -Identifier <Collection`1>
                 var _psParams = PsHelper.CreateParameters(new String[] { "Identifier" }, new object[] { identifier });
@@ -1785,7 +1785,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("name");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _psParams = PsHelper.CreateParameters(new String[] { "Name" }, new object[] { name });
                 var _return = PsHelper.InvokeCommand(runspace, "Get-ADFSRelyingPartyTrust", _psParams, out errorDescription);
@@ -1956,7 +1956,7 @@ namespace SYSATRO.Adfs2
                 throw new ArgumentNullException("name");
             }
 
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 // Unlike the claims provider updates, this sends every non-null value without
                 // reading the current trust first.
@@ -2092,7 +2092,7 @@ namespace SYSATRO.Adfs2
                 throw new ArgumentNullException("name");
             }
 
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetName", targetName);
@@ -2243,7 +2243,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("targetName");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetName", targetName);
@@ -2267,7 +2267,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentException("targetIdentifier");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetIdentifier", targetIdentifier);
@@ -2309,7 +2309,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("targetName");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetName", targetName);
@@ -2333,7 +2333,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentException("targetIdentifier");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetIdentifier", targetIdentifier);
@@ -2375,7 +2375,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("targetName");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetName", targetName);
@@ -2399,7 +2399,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentException("targetIdentifier");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetIdentifier", targetIdentifier);
@@ -2441,7 +2441,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentNullException("targetName");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetName", targetName);
@@ -2465,7 +2465,7 @@ namespace SYSATRO.Adfs2
             {
                 throw new ArgumentException("targetIdentifier");
             }
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetIdentifier", targetIdentifier);
@@ -2488,7 +2488,7 @@ namespace SYSATRO.Adfs2
         /// </summary>
         public static Properties GetProperties(out String errorDescription)
         {
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _return = PsHelper.InvokeCommand(runspace, "Get-ADFSProperties", null, out errorDescription);
                 if (_return.Length == 1 && _return[0].BaseObject != null)
@@ -2560,7 +2560,7 @@ namespace SYSATRO.Adfs2
             if ((current == null) || (errorDescription != null))
                 return;
 
-            using (var runspace = PsHelper.CreateRunspace(new[] { "microsoft.adfs.powershell" }))
+            using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _parameters = new Dictionary<string, object>();
                 // Collections are compared through ComparesTo rather than by reference. The list
