@@ -59,16 +59,16 @@ namespace SYSATRO.Adfs2
                 var _parameters = new Dictionary<string, object>() { { "name", name }, { "Configuration", configuration } };
                 AddParameter(_parameters, "TypeQualifiedName", typeQualifiedName);
                 AddParameter(_parameters, "StoreType", storeType);
-                var _prmtList = new List<string>();
-                var _prmtValue = new List<object>();
+                var _parameterNames = new List<string>();
+                var _parameterValues = new List<object>();
                 // Dictionary keys and values are read in the same loop, so the two arrays stay
                 // aligned index by index. CreateParameters pairs them by position.
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add(_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add(_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Add-ADFSAttributeStore", _psParams, out errorDescription);
             }
         }
@@ -77,19 +77,19 @@ namespace SYSATRO.Adfs2
         {
             using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
-                var _return = PsHelper.InvokeCommand(runspace, "Get-ADFSAttributeStore", null, out errorDescription);
+                var _results = PsHelper.InvokeCommand(runspace, "Get-ADFSAttributeStore", null, out errorDescription);
                 List<AttributeStore> _listReturn = new List<AttributeStore>();
-                if (_return.Length > 0)
+                if (_results.Length > 0)
                 {
-                    foreach (var _item in _return)
+                    foreach (var _item in _results)
                     {
                         if (_item.BaseObject == null)
                         {
                             continue;
                         }
-                        var _tmp = new AttributeStore();
-                        PropetiesMapper.CopyPropertiesTo(_item.BaseObject, _tmp);
-                        _listReturn.Add(_tmp);
+                        var _copy = new AttributeStore();
+                        PropetiesMapper.CopyPropertiesTo(_item.BaseObject, _copy);
+                        _listReturn.Add(_copy);
                     }
                 }
                 return _listReturn;
@@ -109,12 +109,12 @@ namespace SYSATRO.Adfs2
             using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _psParams = PsHelper.CreateParameters(new String[] { "Name" }, new object[] { name });
-                var _return = PsHelper.InvokeCommand(runspace, "Get-ADFSAttributeStore", _psParams, out errorDescription);
-                if (_return.Length == 1 && _return[0].BaseObject != null)
+                var _results = PsHelper.InvokeCommand(runspace, "Get-ADFSAttributeStore", _psParams, out errorDescription);
+                if (_results.Length == 1 && _results[0].BaseObject != null)
                 {
-                    var _tmp = new AttributeStore();
-                    PropetiesMapper.CopyPropertiesTo(_return[0].BaseObject, _tmp);
-                    return _tmp;
+                    var _copy = new AttributeStore();
+                    PropetiesMapper.CopyPropertiesTo(_results[0].BaseObject, _copy);
+                    return _copy;
                 }
                 return null;
             }
@@ -165,14 +165,14 @@ namespace SYSATRO.Adfs2
                     // one value changed. With no change, no command is issued.
                     if (_parameters.Count > 1)
                     {
-                        var _prmtList = new List<string>();
-                        var _prmtValue = new List<object>();
+                        var _parameterNames = new List<string>();
+                        var _parameterValues = new List<object>();
                         foreach (var _item in _parameters.Keys)
                         {
-                            _prmtList.Add(_item);
-                            _prmtValue.Add(_parameters[_item]);
+                            _parameterNames.Add(_item);
+                            _parameterValues.Add(_parameters[_item]);
                         }
-                        var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                        var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                         PsHelper.InvokeCommand(runspace, "Set-ADFSAttributeStore", _psParams, out errorDescription);
                     }
                 }
@@ -194,16 +194,16 @@ namespace SYSATRO.Adfs2
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetName", targetName);
-                var _prmtList = new List<string>();
+                var _parameterNames = new List<string>();
                 // Every value added here is a string, so the cast below cannot fail for this
                 // single TargetName entry.
-                var _prmtValue = new List<string>();
+                var _parameterValues = new List<string>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add((string)_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add((string)_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Remove-ADFSAttributeStore", _psParams, out errorDescription);
             }
         }
@@ -257,19 +257,19 @@ namespace SYSATRO.Adfs2
         {
             using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
-                var _return = PsHelper.InvokeCommand(runspace, "Get-ADFSClaimDescription", null, out errorDescription);
+                var _results = PsHelper.InvokeCommand(runspace, "Get-ADFSClaimDescription", null, out errorDescription);
                 List<ClaimDescription> _listReturn = new List<ClaimDescription>();
-                if (_return.Length > 0)
+                if (_results.Length > 0)
                 {
-                    foreach (var _item in _return)
+                    foreach (var _item in _results)
                     {
                         if (_item.BaseObject == null)
                         {
                             continue;
                         }
-                        var _tmp = new ClaimDescription();
-                        PropetiesMapper.CopyPropertiesTo(_item.BaseObject, _tmp);
-                        _listReturn.Add(_tmp);
+                        var _copy = new ClaimDescription();
+                        PropetiesMapper.CopyPropertiesTo(_item.BaseObject, _copy);
+                        _listReturn.Add(_copy);
                     }
                 }
                 return _listReturn;
@@ -289,19 +289,19 @@ namespace SYSATRO.Adfs2
             using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _psParams = PsHelper.CreateParameters(new String[] { "Name" }, new object[] { name });
-                var _return = PsHelper.InvokeCommand(runspace, "Get-ADFSClaimDescription", _psParams, out errorDescription);
+                var _results = PsHelper.InvokeCommand(runspace, "Get-ADFSClaimDescription", _psParams, out errorDescription);
                 var _listReturn = new List<ClaimDescription>();
-                if (_return.Length > 0)
+                if (_results.Length > 0)
                 {
-                    foreach (var _item in _return)
+                    foreach (var _item in _results)
                     {
                         if (_item.BaseObject == null)
                         {
                             continue;
                         }
-                        var _tmp = new ClaimDescription();
-                        PropetiesMapper.CopyPropertiesTo(_item.BaseObject, _tmp);
-                        _listReturn.Add(_tmp);
+                        var _copy = new ClaimDescription();
+                        PropetiesMapper.CopyPropertiesTo(_item.BaseObject, _copy);
+                        _listReturn.Add(_copy);
                     }
                 }
                 return _listReturn;
@@ -323,16 +323,16 @@ namespace SYSATRO.Adfs2
                 // The claim type is sent as its AbsoluteUri string. With exactly one match the
                 // result is mapped, otherwise null.
                 var _psParams = PsHelper.CreateParameters(new String[] { "ClaimType" }, new object[] { claimType.AbsoluteUri });
-                var _return = PsHelper.InvokeCommand(runspace, "Get-ADFSClaimDescription", _psParams, out errorDescription);
-                if (_return.Length == 1)
+                var _results = PsHelper.InvokeCommand(runspace, "Get-ADFSClaimDescription", _psParams, out errorDescription);
+                if (_results.Length == 1)
                 {
-                    if (_return[0].BaseObject == null)
+                    if (_results[0].BaseObject == null)
                     {
                         return null;
                     }
-                    var _tmp = new ClaimDescription();
-                    PropetiesMapper.CopyPropertiesTo(_return[0].BaseObject, _tmp);
-                    return _tmp;
+                    var _copy = new ClaimDescription();
+                    PropetiesMapper.CopyPropertiesTo(_results[0].BaseObject, _copy);
+                    return _copy;
                 }
                 return null;
             }
@@ -347,8 +347,8 @@ namespace SYSATRO.Adfs2
             // Renames every description whose name matches targetName. Each one is then addressed
             // by its claim type, so duplicates by name are all renamed. If the lookup fails the
             // list is empty and nothing is set.
-            var listRpt = GetClaimDescription(targetName, out errorDescription);
-            foreach (ClaimDescription item in listRpt)
+            var claimDescriptions = GetClaimDescription(targetName, out errorDescription);
+            foreach (ClaimDescription item in claimDescriptions)
             {
                 item.Name = name;
                 SetClaimDescription(item.ClaimType, item, out errorDescription);
@@ -547,14 +547,14 @@ namespace SYSATRO.Adfs2
                 AddParameter(_parameters, "SignatureAlgorithm", signatureAlgorithm);
                 AddParameter(_parameters, "SigningCertificateRevocationCheck", signingCertRevocationCheck);
                 AddParameter(_parameters, "WSFedEndpoint", wSFedEndpoint);
-                List<string> _prmtList = new List<string>();
-                List<object> _prmtValue = new List<object>();
+                List<string> _parameterNames = new List<string>();
+                List<object> _parameterValues = new List<object>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add(_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add(_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Add-ADFSClaimsProviderTrust", _psParams, out errorDescription);
             }
         }
@@ -563,19 +563,19 @@ namespace SYSATRO.Adfs2
         {
             using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
-                var _return = PsHelper.InvokeCommand(runspace, "Get-ADFSClaimsProviderTrust", null, out errorDescription);
+                var _results = PsHelper.InvokeCommand(runspace, "Get-ADFSClaimsProviderTrust", null, out errorDescription);
                 List<ClaimsProviderTrust> _listReturn = new List<ClaimsProviderTrust>();
-                if (_return.Length > 0)
+                if (_results.Length > 0)
                 {
-                    foreach (var _item in _return)
+                    foreach (var _item in _results)
                     {
                         if (_item.BaseObject == null)
                         {
                             continue;
                         }
-                        var _tmp = new ClaimsProviderTrust();
-                        PropetiesMapper.CopyPropertiesTo(_item.BaseObject, _tmp);
-                        _listReturn.Add(_tmp);
+                        var _copy = new ClaimsProviderTrust();
+                        PropetiesMapper.CopyPropertiesTo(_item.BaseObject, _copy);
+                        _listReturn.Add(_copy);
                     }
                 }
                 return _listReturn;
@@ -591,16 +591,16 @@ namespace SYSATRO.Adfs2
             using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _psParams = PsHelper.CreateParameters(new String[] { "Identifier" }, new object[] { identifier });
-                var _return = PsHelper.InvokeCommand(runspace, "Get-ADFSClaimsProviderTrust", _psParams, out errorDescription);
-                if (_return.Length == 1)
+                var _results = PsHelper.InvokeCommand(runspace, "Get-ADFSClaimsProviderTrust", _psParams, out errorDescription);
+                if (_results.Length == 1)
                 {
-                    if (_return[0].BaseObject == null)
+                    if (_results[0].BaseObject == null)
                     {
                         return null;
                     }
-                    var _tmp = new ClaimsProviderTrust();
-                    PropetiesMapper.CopyPropertiesTo(_return[0].BaseObject, _tmp);
-                    return _tmp;
+                    var _copy = new ClaimsProviderTrust();
+                    PropetiesMapper.CopyPropertiesTo(_results[0].BaseObject, _copy);
+                    return _copy;
                 }
                 return null;
             }
@@ -615,16 +615,16 @@ namespace SYSATRO.Adfs2
             using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _psParams = PsHelper.CreateParameters(new String[] { "Name" }, new object[] { name });
-                var _return = PsHelper.InvokeCommand(runspace, "Get-ADFSClaimsProviderTrust", _psParams, out errorDescription);
-                if (_return.Length == 1)
+                var _results = PsHelper.InvokeCommand(runspace, "Get-ADFSClaimsProviderTrust", _psParams, out errorDescription);
+                if (_results.Length == 1)
                 {
-                    if (_return[0].BaseObject == null)
+                    if (_results[0].BaseObject == null)
                     {
                         return null;
                     }
-                    var _tmp = new ClaimsProviderTrust();
-                    PropetiesMapper.CopyPropertiesTo(_return[0].BaseObject, _tmp);
-                    return _tmp;
+                    var _copy = new ClaimsProviderTrust();
+                    PropetiesMapper.CopyPropertiesTo(_results[0].BaseObject, _copy);
+                    return _copy;
                 }
                 return null;
             }
@@ -639,16 +639,16 @@ namespace SYSATRO.Adfs2
             using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _psParams = PsHelper.CreateParameters(new String[] { "Certificate" }, new object[] { certificate });
-                var _return = PsHelper.InvokeCommand(runspace, "Get-ADFSClaimsProviderTrust", _psParams, out errorDescription);
-                if (_return.Length == 1)
+                var _results = PsHelper.InvokeCommand(runspace, "Get-ADFSClaimsProviderTrust", _psParams, out errorDescription);
+                if (_results.Length == 1)
                 {
-                    if (_return[0].BaseObject == null)
+                    if (_results[0].BaseObject == null)
                     {
                         return null;
                     }
-                    var _tmp = new ClaimsProviderTrust();
-                    PropetiesMapper.CopyPropertiesTo(_return[0].BaseObject, _tmp);
-                    return _tmp;
+                    var _copy = new ClaimsProviderTrust();
+                    PropetiesMapper.CopyPropertiesTo(_results[0].BaseObject, _copy);
+                    return _copy;
                 }
                 return null;
             }
@@ -735,9 +735,9 @@ namespace SYSATRO.Adfs2
                 var _claimOffered = new List<object>();
                 foreach (var _item in claimOffered)
                 {
-                    var _tmp = Activator.CreateInstance(typeof(Microsoft.IdentityServer.PowerShell.Resources.ClaimDescription), true);
-                    PropetiesMapper.CopyPropertiesTo(_item, _tmp);
-                    _claimOffered.Add(_tmp);
+                    var _copy = Activator.CreateInstance(typeof(Microsoft.IdentityServer.PowerShell.Resources.ClaimDescription), true);
+                    PropetiesMapper.CopyPropertiesTo(_item, _copy);
+                    _claimOffered.Add(_copy);
                 }
                 if (current.ClaimsOffered != claimOffered)
                 {
@@ -813,7 +813,7 @@ namespace SYSATRO.Adfs2
                     // Constructor arguments fix the endpoint's core values. The property copy that
                     // follows then overlays any remaining settable values. A null samlEndpoint
                     // list throws in the loop.
-                    var _tmp = Activator.CreateInstance(
+                    var _copy = Activator.CreateInstance(
                                 typeof(Microsoft.IdentityServer.PowerShell.Resources.SamlEndpoint),
                   System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic
                   | System.Reflection.BindingFlags.CreateInstance,
@@ -821,8 +821,8 @@ namespace SYSATRO.Adfs2
                                 _args,
                                 System.Threading.Thread.CurrentThread.CurrentUICulture);
 
-                    PropetiesMapper.CopyPropertiesTo(_item, _tmp);
-                    _samlEndpoints.Add(_tmp);
+                    PropetiesMapper.CopyPropertiesTo(_item, _copy);
+                    _samlEndpoints.Add(_copy);
                 }
                 if (current.SamlEndpoints != samlEndpoint)
                 {
@@ -846,14 +846,14 @@ namespace SYSATRO.Adfs2
                 // value changed.
                 if (_parameters.Count > 1)
                 {
-                    var _prmtList = new List<string>();
-                    var _prmtValue = new List<object>();
+                    var _parameterNames = new List<string>();
+                    var _parameterValues = new List<object>();
                     foreach (var _item in _parameters.Keys)
                     {
-                        _prmtList.Add(_item);
-                        _prmtValue.Add(_parameters[_item]);
+                        _parameterNames.Add(_item);
+                        _parameterValues.Add(_parameters[_item]);
                     }
-                    var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                    var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                     PsHelper.InvokeCommand(runspace, "Set-ADFSClaimsProviderTrust", _psParams, out errorDescription);
                 }
             }
@@ -932,9 +932,9 @@ namespace SYSATRO.Adfs2
                 var _claimOffered = new List<object>();
                 foreach (var _item in claimOffered)
                 {
-                    var _tmp = Activator.CreateInstance(typeof(Microsoft.IdentityServer.PowerShell.Resources.ClaimDescription), true);
-                    PropetiesMapper.CopyPropertiesTo(_item, _tmp);
-                    _claimOffered.Add(_tmp);
+                    var _copy = Activator.CreateInstance(typeof(Microsoft.IdentityServer.PowerShell.Resources.ClaimDescription), true);
+                    PropetiesMapper.CopyPropertiesTo(_item, _copy);
+                    _claimOffered.Add(_copy);
                 }
                 if (current.ClaimsOffered != claimOffered)
                 {
@@ -999,7 +999,7 @@ namespace SYSATRO.Adfs2
                                         _item.IsDefault,
                                         _item.Index
                                     };
-                    var _tmp = Activator.CreateInstance(
+                    var _copy = Activator.CreateInstance(
                                 typeof(Microsoft.IdentityServer.PowerShell.Resources.SamlEndpoint),
                   System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic
                   | System.Reflection.BindingFlags.CreateInstance,
@@ -1007,8 +1007,8 @@ namespace SYSATRO.Adfs2
                                 _args,
                                 System.Threading.Thread.CurrentThread.CurrentUICulture);
 
-                    PropetiesMapper.CopyPropertiesTo(_item, _tmp);
-                    _samlEndpoints.Add(_tmp);
+                    PropetiesMapper.CopyPropertiesTo(_item, _copy);
+                    _samlEndpoints.Add(_copy);
                 }
                 if (current.SamlEndpoints != samlEndpoint)
                 {
@@ -1031,14 +1031,14 @@ namespace SYSATRO.Adfs2
                 // least one change to send.
                 if (_parameters.Count > 1)
                 {
-                    var _prmtList = new List<string>();
-                    var _prmtValue = new List<object>();
+                    var _parameterNames = new List<string>();
+                    var _parameterValues = new List<object>();
                     foreach (var _item in _parameters.Keys)
                     {
-                        _prmtList.Add(_item);
-                        _prmtValue.Add(_parameters[_item]);
+                        _parameterNames.Add(_item);
+                        _parameterValues.Add(_parameters[_item]);
                     }
-                    var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                    var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                     PsHelper.InvokeCommand(runspace, "Set-ADFSClaimsProviderTrust", _psParams, out errorDescription);
                 }
             }
@@ -1094,9 +1094,9 @@ namespace SYSATRO.Adfs2
                 // without a check.
                 foreach (var _item in claimOffered)
                 {
-                    var _tmp = Activator.CreateInstance(typeof(Microsoft.IdentityServer.PowerShell.Resources.ClaimDescription), true);
-                    PropetiesMapper.CopyPropertiesTo(_item, _tmp);
-                    _claimOffered.Add(_tmp);
+                    var _copy = Activator.CreateInstance(typeof(Microsoft.IdentityServer.PowerShell.Resources.ClaimDescription), true);
+                    PropetiesMapper.CopyPropertiesTo(_item, _copy);
+                    _claimOffered.Add(_copy);
                 }
                 AddParameter(_parameters, "ClaimOffered", _claimOffered.Count > 0 ? _claimOffered.ToArray() : null);
                 AddParameter(_parameters, "EncryptionCertificate", encryptionCertificate, true);
@@ -1125,7 +1125,7 @@ namespace SYSATRO.Adfs2
                                         _item.IsDefault,
                                         _item.Index
                                     };
-                    var _tmp = Activator.CreateInstance(
+                    var _copy = Activator.CreateInstance(
                                 typeof(Microsoft.IdentityServer.PowerShell.Resources.SamlEndpoint),
                   System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic
                   | System.Reflection.BindingFlags.CreateInstance,
@@ -1133,21 +1133,21 @@ namespace SYSATRO.Adfs2
                                 _args,
                                 System.Threading.Thread.CurrentThread.CurrentUICulture);
 
-                    PropetiesMapper.CopyPropertiesTo(_item, _tmp);
-                    _samlEndpoints.Add(_tmp);
+                    PropetiesMapper.CopyPropertiesTo(_item, _copy);
+                    _samlEndpoints.Add(_copy);
                 }
                 AddParameter(_parameters, "SamlEndpoint", _samlEndpoints.Count > 0 ? _samlEndpoints.ToArray() : null);
                 AddParameter(_parameters, "SignatureAlgorithm", signatureAlgorithm);
                 AddParameter(_parameters, "SigningCertificateRevocationCheck", signingCertRevocationCheck);
                 AddParameter(_parameters, "WSFedEndpoint", wSFedEndpoint, true);
-                var _prmtList = new List<string>();
-                var _prmtValue = new List<object>();
+                var _parameterNames = new List<string>();
+                var _parameterValues = new List<object>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add(_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add(_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Set-ADFSClaimsProviderTrust", _psParams, out errorDescription);
             }
         }
@@ -1175,14 +1175,14 @@ namespace SYSATRO.Adfs2
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetName", targetName);
-                var _prmtList = new List<string>();
-                var _prmtValue = new List<string>();
+                var _parameterNames = new List<string>();
+                var _parameterValues = new List<string>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add((string)_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add((string)_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Remove-ADFSClaimsProviderTrust", _psParams, out errorDescription);
             }
         }
@@ -1199,14 +1199,14 @@ namespace SYSATRO.Adfs2
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetIdentifier", targetIdentifier);
-                var _prmtList = new List<string>();
-                var _prmtValue = new List<string>();
+                var _parameterNames = new List<string>();
+                var _parameterValues = new List<string>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add((string)_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add((string)_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Remove-ADFSClaimsProviderTrust", _psParams, out errorDescription);
             }
         }
@@ -1224,14 +1224,14 @@ namespace SYSATRO.Adfs2
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetCertificate", targetCertificate);
-                var _prmtList = new List<string>();
-                var _prmtValue = new List<object>();
+                var _parameterNames = new List<string>();
+                var _parameterValues = new List<object>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add(_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add(_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Remove-ADFSClaimsProviderTrust", _psParams, out errorDescription);
             }
         }
@@ -1295,14 +1295,14 @@ namespace SYSATRO.Adfs2
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetName", targetName);
-                var _prmtList = new List<string>();
-                var _prmtValue = new List<string>();
+                var _parameterNames = new List<string>();
+                var _parameterValues = new List<string>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add((string)_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add((string)_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Disable-ADFSClaimsProviderTrust", _psParams, out errorDescription);
             }
         }
@@ -1319,14 +1319,14 @@ namespace SYSATRO.Adfs2
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetIdentifier", targetIdentifier);
-                var _prmtList = new List<string>();
-                var _prmtValue = new List<string>();
+                var _parameterNames = new List<string>();
+                var _parameterValues = new List<string>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add((string)_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add((string)_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Disable-ADFSClaimsProviderTrust", _psParams, out errorDescription);
             }
         }
@@ -1343,14 +1343,14 @@ namespace SYSATRO.Adfs2
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetCertificate", targetCertificate);
-                var _prmtList = new List<string>();
-                var _prmtValue = new List<object>();
+                var _parameterNames = new List<string>();
+                var _parameterValues = new List<object>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add(_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add(_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Disable-ADFSClaimsProviderTrust", _psParams, out errorDescription);
             }
         }
@@ -1411,14 +1411,14 @@ namespace SYSATRO.Adfs2
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetName", targetName);
-                var _prmtList = new List<string>();
-                var _prmtValue = new List<string>();
+                var _parameterNames = new List<string>();
+                var _parameterValues = new List<string>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add((string)_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add((string)_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Enable-ADFSClaimsProviderTrust", _psParams, out errorDescription);
             }
         }
@@ -1435,14 +1435,14 @@ namespace SYSATRO.Adfs2
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetIdentifier", targetIdentifier);
-                var _prmtList = new List<string>();
-                var _prmtValue = new List<object>();
+                var _parameterNames = new List<string>();
+                var _parameterValues = new List<object>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add(_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add(_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Enable-ADFSClaimsProviderTrust", _psParams, out errorDescription);
             }
         }
@@ -1459,14 +1459,14 @@ namespace SYSATRO.Adfs2
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetCertificate", targetCertificate);
-                var _prmtList = new List<string>();
-                var _prmtValue = new List<object>();
+                var _parameterNames = new List<string>();
+                var _parameterValues = new List<object>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add(_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add(_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Enable-ADFSClaimsProviderTrust", _psParams, out errorDescription);
             }
         }
@@ -1527,14 +1527,14 @@ namespace SYSATRO.Adfs2
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetName", targetName);
-                var _prmtList = new List<string>();
-                var _prmtValue = new List<object>();
+                var _parameterNames = new List<string>();
+                var _parameterValues = new List<object>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add(_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add(_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Update-ADFSClaimsProviderTrust", _psParams, out errorDescription);
             }
         }
@@ -1551,14 +1551,14 @@ namespace SYSATRO.Adfs2
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetIdentifier", targetIdentifier);
-                var _prmtList = new List<string>();
-                var _prmtValue = new List<object>();
+                var _parameterNames = new List<string>();
+                var _parameterValues = new List<object>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add(_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add(_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Update-ADFSClaimsProviderTrust", _psParams, out errorDescription);
             }
         }
@@ -1575,14 +1575,14 @@ namespace SYSATRO.Adfs2
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetCertificate", targetCertificate);
-                var _prmtList = new List<string>();
-                var _prmtValue = new List<object>();
+                var _parameterNames = new List<string>();
+                var _parameterValues = new List<object>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add(_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add(_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Update-ADFSClaimsProviderTrust", _psParams, out errorDescription);
             }
         }
@@ -1713,14 +1713,14 @@ namespace SYSATRO.Adfs2
                 AddParameter(_parameters, "SigningCertificateRevocationCheck", signingCertificateRevocationCheck);
                 AddParameter(_parameters, "TokenLifetime", tokenLifetime);
                 AddParameter(_parameters, "WSFedEndpoint", wSFedEndpoint);
-                var _prmtList = new List<string>();
-                var _prmtValue = new List<object>();
+                var _parameterNames = new List<string>();
+                var _parameterValues = new List<object>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add(_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add(_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Add-ADFSRelyingPartyTrust", _psParams, out errorDescription);
             }
         }
@@ -1731,19 +1731,19 @@ namespace SYSATRO.Adfs2
         {
             using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
-                var _return = PsHelper.InvokeCommand(runspace, "Get-ADFSRelyingPartyTrust", null, out errorDescription);
+                var _results = PsHelper.InvokeCommand(runspace, "Get-ADFSRelyingPartyTrust", null, out errorDescription);
                 List<RelyingPartyTrust> _listReturn = new List<RelyingPartyTrust>();
-                if (_return.Length > 0)
+                if (_results.Length > 0)
                 {
-                    foreach (var _item in _return)
+                    foreach (var _item in _results)
                     {
                         if (_item.BaseObject == null)
                         {
                             continue;
                         }
-                        var _tmp = new RelyingPartyTrust();
-                        PropetiesMapper.CopyPropertiesTo(_item.BaseObject, _tmp);
-                        _listReturn.Add(_tmp);
+                        var _copy = new RelyingPartyTrust();
+                        PropetiesMapper.CopyPropertiesTo(_item.BaseObject, _copy);
+                        _listReturn.Add(_copy);
                     }
                 }
                 return _listReturn;
@@ -1762,18 +1762,18 @@ namespace SYSATRO.Adfs2
             {
                 //Get-ADFSRelyingPartyTrust -Identifier <Collection`1>
                 var _psParams = PsHelper.CreateParameters(new String[] { "Identifier" }, new object[] { identifier });
-                var _return = PsHelper.InvokeCommand(runspace, "Get-ADFSRelyingPartyTrust", _psParams, out errorDescription);
+                var _results = PsHelper.InvokeCommand(runspace, "Get-ADFSRelyingPartyTrust", _psParams, out errorDescription);
                 // Anything other than exactly one match returns null, including several trusts
                 // sharing an identifier.
-                if (_return.Length == 1)
+                if (_results.Length == 1)
                 {
-                    if (_return[0].BaseObject == null)
+                    if (_results[0].BaseObject == null)
                     {
                         return null;
                     }
-                    var _tmp = new RelyingPartyTrust();
-                    PropetiesMapper.CopyPropertiesTo(_return[0].BaseObject, _tmp);
-                    return _tmp;
+                    var _copy = new RelyingPartyTrust();
+                    PropetiesMapper.CopyPropertiesTo(_results[0].BaseObject, _copy);
+                    return _copy;
                 }
                 return null;
             }
@@ -1788,16 +1788,16 @@ namespace SYSATRO.Adfs2
             using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
                 var _psParams = PsHelper.CreateParameters(new String[] { "Name" }, new object[] { name });
-                var _return = PsHelper.InvokeCommand(runspace, "Get-ADFSRelyingPartyTrust", _psParams, out errorDescription);
-                if (_return.Length == 1)
+                var _results = PsHelper.InvokeCommand(runspace, "Get-ADFSRelyingPartyTrust", _psParams, out errorDescription);
+                if (_results.Length == 1)
                 {
-                    if (_return[0].BaseObject == null)
+                    if (_results[0].BaseObject == null)
                     {
                         return null;
                     }
-                    var _tmp = new RelyingPartyTrust();
-                    PropetiesMapper.CopyPropertiesTo(_return[0].BaseObject, _tmp);
-                    return _tmp;
+                    var _copy = new RelyingPartyTrust();
+                    PropetiesMapper.CopyPropertiesTo(_results[0].BaseObject, _copy);
+                    return _copy;
                 }
                 return null;
             }
@@ -1967,9 +1967,9 @@ namespace SYSATRO.Adfs2
                 // claimAccepted must not be null, because it is enumerated directly.
                 foreach (var _item in claimAccepted)
                 {
-                    var _tmp = Activator.CreateInstance(typeof(Microsoft.IdentityServer.PowerShell.Resources.ClaimDescription), true);
-                    PropetiesMapper.CopyPropertiesTo(_item, _tmp);
-                    _claimAccepted.Add(_tmp);
+                    var _copy = Activator.CreateInstance(typeof(Microsoft.IdentityServer.PowerShell.Resources.ClaimDescription), true);
+                    PropetiesMapper.CopyPropertiesTo(_item, _copy);
+                    _claimAccepted.Add(_copy);
                 }
                 AddParameter(_parameters, "ClaimAccepted", _claimAccepted.Count > 0 ? _claimAccepted.ToArray() : null);
                 AddParameter(_parameters, "DelegationAuthorizationRules", delegationAuthorizationRules);
@@ -2012,7 +2012,7 @@ namespace SYSATRO.Adfs2
                                         _item.IsDefault,
                                         _item.Index
                                     };
-                    var _tmp = Activator.CreateInstance(
+                    var _copy = Activator.CreateInstance(
                                 typeof(Microsoft.IdentityServer.PowerShell.Resources.SamlEndpoint),
                   System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic
                   | System.Reflection.BindingFlags.CreateInstance,
@@ -2020,8 +2020,8 @@ namespace SYSATRO.Adfs2
                                 _args,
                                 System.Threading.Thread.CurrentThread.CurrentUICulture);
 
-                    PropetiesMapper.CopyPropertiesTo(_item, _tmp);
-                    _samlEndpoints.Add(_tmp);
+                    PropetiesMapper.CopyPropertiesTo(_item, _copy);
+                    _samlEndpoints.Add(_copy);
                 }
                 AddParameter(_parameters, "SamlEndpoint", _samlEndpoints.Count > 0 ? _samlEndpoints.ToArray() : null);
                 AddParameter(_parameters, "SamlResponseSignature", samlResponseSignature);
@@ -2029,14 +2029,14 @@ namespace SYSATRO.Adfs2
                 AddParameter(_parameters, "SigningCertificateRevocationCheck", signingCertificateRevocationCheck);
                 AddParameter(_parameters, "TokenLifetime", tokenLifetime);
                 AddParameter(_parameters, "WSFedEndpoint", wSFedEndpoint, true);
-                var _prmtList = new List<string>();
-                var _prmtValue = new List<object>();
+                var _parameterNames = new List<string>();
+                var _parameterValues = new List<object>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add(_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add(_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Set-ADFSRelyingPartyTrust", _psParams, out errorDescription);
             }
         }
@@ -2100,9 +2100,9 @@ namespace SYSATRO.Adfs2
                 var _claimAccepted = new List<object>();
                 foreach (var _item in claimAccepted)
                 {
-                    var _tmp = Activator.CreateInstance(typeof(Microsoft.IdentityServer.PowerShell.Resources.ClaimDescription), true);
-                    PropetiesMapper.CopyPropertiesTo(_item, _tmp);
-                    _claimAccepted.Add(_tmp);
+                    var _copy = Activator.CreateInstance(typeof(Microsoft.IdentityServer.PowerShell.Resources.ClaimDescription), true);
+                    PropetiesMapper.CopyPropertiesTo(_item, _copy);
+                    _claimAccepted.Add(_copy);
                 }
                 AddParameter(_parameters, "ClaimAccepted", _claimAccepted.Count > 0 ? _claimAccepted.ToArray() : null);
                 AddParameter(_parameters, "DelegationAuthorizationRules", delegationAuthorizationRules);
@@ -2142,7 +2142,7 @@ namespace SYSATRO.Adfs2
                                         _item.IsDefault,
                                         _item.Index
                                     };
-                    var _tmp = Activator.CreateInstance(
+                    var _copy = Activator.CreateInstance(
                                 typeof(Microsoft.IdentityServer.PowerShell.Resources.SamlEndpoint),
                   System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic
                   | System.Reflection.BindingFlags.CreateInstance,
@@ -2150,8 +2150,8 @@ namespace SYSATRO.Adfs2
                                 _args,
                                 System.Threading.Thread.CurrentThread.CurrentUICulture);
 
-                    PropetiesMapper.CopyPropertiesTo(_item, _tmp);
-                    _samlEndpoints.Add(_tmp);
+                    PropetiesMapper.CopyPropertiesTo(_item, _copy);
+                    _samlEndpoints.Add(_copy);
                 }
                 AddParameter(_parameters, "SamlEndpoint", _samlEndpoints.Count > 0 ? _samlEndpoints.ToArray() : null);
                 AddParameter(_parameters, "SamlResponseSignature", samlResponseSignature);
@@ -2159,14 +2159,14 @@ namespace SYSATRO.Adfs2
                 AddParameter(_parameters, "SigningCertificateRevocationCheck", signingCertificateRevocationCheck);
                 AddParameter(_parameters, "TokenLifetime", tokenLifetime);
                 AddParameter(_parameters, "WSFedEndpoint", wSFedEndpoint, true);
-                var _prmtList = new List<string>();
-                var _prmtValue = new List<object>();
+                var _parameterNames = new List<string>();
+                var _parameterValues = new List<object>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add(_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add(_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Set-ADFSRelyingPartyTrust", _psParams, out errorDescription);
             }
         }
@@ -2247,14 +2247,14 @@ namespace SYSATRO.Adfs2
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetName", targetName);
-                var _prmtList = new List<string>();
-                var _prmtValue = new List<string>();
+                var _parameterNames = new List<string>();
+                var _parameterValues = new List<string>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add((string)_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add((string)_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Remove-ADFSRelyingPartyTrust", _psParams, out errorDescription);
             }
         }
@@ -2271,14 +2271,14 @@ namespace SYSATRO.Adfs2
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetIdentifier", targetIdentifier);
-                var _prmtList = new List<string>();
-                var _prmtValue = new List<string>();
+                var _parameterNames = new List<string>();
+                var _parameterValues = new List<string>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add((string)_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add((string)_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Remove-ADFSRelyingPartyTrust", _psParams, out errorDescription);
             }
         }
@@ -2313,14 +2313,14 @@ namespace SYSATRO.Adfs2
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetName", targetName);
-                var _prmtList = new List<string>();
-                var _prmtValue = new List<string>();
+                var _parameterNames = new List<string>();
+                var _parameterValues = new List<string>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add((string)_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add((string)_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Disable-ADFSRelyingPartyTrust", _psParams, out errorDescription);
             }
         }
@@ -2337,14 +2337,14 @@ namespace SYSATRO.Adfs2
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetIdentifier", targetIdentifier);
-                var _prmtList = new List<string>();
-                var _prmtValue = new List<string>();
+                var _parameterNames = new List<string>();
+                var _parameterValues = new List<string>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add((string)_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add((string)_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Disable-ADFSRelyingPartyTrust", _psParams, out errorDescription);
             }
         }
@@ -2379,14 +2379,14 @@ namespace SYSATRO.Adfs2
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetName", targetName);
-                var _prmtList = new List<string>();
-                var _prmtValue = new List<string>();
+                var _parameterNames = new List<string>();
+                var _parameterValues = new List<string>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add((string)_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add((string)_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Enable-ADFSRelyingPartyTrust", _psParams, out errorDescription);
             }
         }
@@ -2403,14 +2403,14 @@ namespace SYSATRO.Adfs2
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetIdentifier", targetIdentifier);
-                var _prmtList = new List<string>();
-                var _prmtValue = new List<object>();
+                var _parameterNames = new List<string>();
+                var _parameterValues = new List<object>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add(_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add(_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Enable-ADFSRelyingPartyTrust", _psParams, out errorDescription);
             }
         }
@@ -2445,14 +2445,14 @@ namespace SYSATRO.Adfs2
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetName", targetName);
-                var _prmtList = new List<string>();
-                var _prmtValue = new List<object>();
+                var _parameterNames = new List<string>();
+                var _parameterValues = new List<object>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add(_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add(_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Update-ADFSRelyingPartyTrust", _psParams, out errorDescription);
             }
         }
@@ -2469,14 +2469,14 @@ namespace SYSATRO.Adfs2
             {
                 var _parameters = new Dictionary<string, object>();
                 AddParameter(_parameters, "TargetIdentifier", targetIdentifier);
-                var _prmtList = new List<string>();
-                var _prmtValue = new List<object>();
+                var _parameterNames = new List<string>();
+                var _parameterValues = new List<object>();
                 foreach (var _item in _parameters.Keys)
                 {
-                    _prmtList.Add(_item);
-                    _prmtValue.Add(_parameters[_item]);
+                    _parameterNames.Add(_item);
+                    _parameterValues.Add(_parameters[_item]);
                 }
-                var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                 PsHelper.InvokeCommand(runspace, "Update-ADFSRelyingPartyTrust", _psParams, out errorDescription);
             }
         }
@@ -2490,12 +2490,12 @@ namespace SYSATRO.Adfs2
         {
             using (var runspace = PsHelper.CreateRunspace(new[] { PsSnapInNames.ADFS2 }))
             {
-                var _return = PsHelper.InvokeCommand(runspace, "Get-ADFSProperties", null, out errorDescription);
-                if (_return.Length == 1 && _return[0].BaseObject != null)
+                var _results = PsHelper.InvokeCommand(runspace, "Get-ADFSProperties", null, out errorDescription);
+                if (_results.Length == 1 && _results[0].BaseObject != null)
                 {
-                    var _tmp = new Properties();
-                    PropetiesMapper.CopyPropertiesTo(_return[0].BaseObject, _tmp);
-                    return _tmp;
+                    var _copy = new Properties();
+                    PropetiesMapper.CopyPropertiesTo(_results[0].BaseObject, _copy);
+                    return _copy;
                 }
                 return null;
             }
@@ -2701,14 +2701,14 @@ namespace SYSATRO.Adfs2
                 // No target entry exists here, so any entry at all means a change.
                 if (_parameters.Count > 0)
                 {
-                    var _prmtList = new List<string>();
-                    var _prmtValue = new List<object>();
+                    var _parameterNames = new List<string>();
+                    var _parameterValues = new List<object>();
                     foreach (var _item in _parameters.Keys)
                     {
-                        _prmtList.Add(_item);
-                        _prmtValue.Add(_parameters[_item]);
+                        _parameterNames.Add(_item);
+                        _parameterValues.Add(_parameters[_item]);
                     }
-                    var _psParams = PsHelper.CreateParameters(_prmtList.ToArray(), _prmtValue.ToArray());
+                    var _psParams = PsHelper.CreateParameters(_parameterNames.ToArray(), _parameterValues.ToArray());
                     PsHelper.InvokeCommand(runspace, "Set-ADFSProperties", _psParams, out errorDescription);
                 }
                 else
