@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Management.Automation;
 using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
-using Microsoft.IdentityServer.PowerShell.Commands;
 using Microsoft.IdentityServer.PowerShell.Resources;
 
 

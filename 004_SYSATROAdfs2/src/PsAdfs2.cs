@@ -1,13 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.Management.Automation.Runspaces;
 using SYSATRO.Adfs2.Resources;
 using SYSATRO.Adfs2.Resources.Rules;
 using System.Collections;
 using System.Linq;
-using System.Xml;
-using System.Xml.Serialization;
 using System.Text;
 using System.Security.Cryptography.X509Certificates;
 using System.Text.RegularExpressions;
