@@ -62,7 +62,7 @@ namespace SYSATRO.ADToolBox
                     // Reading a property forces the bind that the DirectoryEntry constructor
                     // defers. A missing object, a bad path or a failed bind all throw here, and
                     // every one of those is reported as "does not exist".
-                    string distinguiedName = (string)de.Properties["distinguishedName"][0];
+                    string distinguishedName = (string)de.Properties["distinguishedName"][0];
                     //
                     return true;
                 }
@@ -582,11 +582,11 @@ namespace SYSATRO.ADToolBox
             {
                 //
                 // Enforce "Return security information along with object."
-                IADsObjectOptions o = (IADsObjectOptions)de.NativeObject;
+                IADsObjectOptions options = (IADsObjectOptions)de.NativeObject;
                 // The security mask is narrowed to the DACL before ObjectSecurity is read, so the
                 // returned descriptor carries only access rules. The owner, group and SACL are
                 // left out, and reading them would need more rights.
-                o.SetOption(0x3, (ADS_SECURITY_INFO_ENUM)ADS_SECURITY_INFO_ENUM.ADS_SECURITY_INFO_DACL);
+                options.SetOption(0x3, ADS_SECURITY_INFO_ENUM.ADS_SECURITY_INFO_DACL);
                 //
                 return de.ObjectSecurity;
             }
@@ -628,17 +628,16 @@ namespace SYSATRO.ADToolBox
             byte[] sd = security.GetSecurityDescriptorBinaryForm();
             using (DirectoryEntry de = GetDirectoryEntryByDN(objectDistinguishedName, configurationEntry))
             {
-                IADsObjectOptions o = (IADsObjectOptions)de.NativeObject;
+                IADsObjectOptions options = (IADsObjectOptions)de.NativeObject;
                 // The same DACL-only mask must be set before the write. Without it, writing
                 // ntSecurityDescriptor would also try to write the owner, group and SACL parts,
                 // which this descriptor did not read.
-                o.SetOption(0x3, (ADS_SECURITY_INFO_ENUM)ADS_SECURITY_INFO_ENUM.ADS_SECURITY_INFO_DACL);
+                options.SetOption(0x3, ADS_SECURITY_INFO_ENUM.ADS_SECURITY_INFO_DACL);
                 //
-                object _sd = sd;
                 // The descriptor is written as its binary form, boxed as an object. The object is
                 // read again here rather than reusing the one GetSecurityDescriptor opened,
                 // because that entry was disposed after the read.
-                de.Properties["ntSecurityDescriptor"].Value = _sd;
+                de.Properties["ntSecurityDescriptor"].Value = sd;
                 //
                 de.CommitChanges();
             }
@@ -795,13 +794,13 @@ namespace SYSATRO.ADToolBox
             if (security == null)
                 throw new ApplicationException("Object has no security descriptor: " + objectDistinguishedName);
             //
-            SecurityIdentifier referenceSecurityIndentifier = ruleToCheck.IdentityReference as SecurityIdentifier;
+            SecurityIdentifier referenceSecurityIdentifier = ruleToCheck.IdentityReference as SecurityIdentifier;
             // Only SID identities can be compared, because the descriptor's rules are read below
             // as SecurityIdentifier. A rule built from an NTAccount name is rejected here rather
             // than quietly compared as unequal.
-            if (referenceSecurityIndentifier == null)
+            if (referenceSecurityIdentifier == null)
                 throw new ApplicationException("ActiveDirectoryAccessRule IdentityReference must be a SecurityIdentifier");
-            string referenceSIDString = referenceSecurityIndentifier.ToString();
+            string referenceSIDString = referenceSecurityIdentifier.ToString();
             // Only explicit rules are checked: includeExplicit is true and includeInherited is
             // false, so a matching rule that comes only through inheritance returns false.
             foreach (ActiveDirectoryAccessRule rule in security.GetAccessRules(true,
@@ -1181,11 +1180,11 @@ namespace SYSATRO.ADToolBox
             if (sAMAccountName.StartsWith("CN=", StringComparison.InvariantCultureIgnoreCase))
                 throw new ApplicationException("Invalid sAMAccountName: " + sAMAccountName);
             //
-            using (DirectoryEntry laAddUser = GetDirectoryEntryByDN(containerDistinguishedName, configurationEntry))
+            using (DirectoryEntry containerEntry = GetDirectoryEntryByDN(containerDistinguishedName, configurationEntry))
             {
                 // The relative name is built from the sAMAccountName, so the new DN is
                 // "CN=<name>,<container>".
-                using (DirectoryEntry adNewUser = laAddUser.Children.Add("CN=" + sAMAccountName, LDAPObjectClassNames.User))
+                using (DirectoryEntry adNewUser = containerEntry.Children.Add("CN=" + sAMAccountName, LDAPObjectClassNames.User))
                 {
                     adNewUser.Properties["sAMAccountName"].Value = sAMAccountName;
                     // The first commit creates the object on the server. distinguishedName is a
@@ -1315,7 +1314,7 @@ namespace SYSATRO.ADToolBox
         /// <returns>The OU containing the ou name and optional added custom attributes</returns>
         public static OU GetOUByDistinguishedName(string ouDistinguishedName, ADToolBoxConfigurationEntry configurationEntry)
         {
-            return GetOUByDistinguishedName(ouDistinguishedName, (string[])null, configurationEntry);
+            return GetOUByDistinguishedName(ouDistinguishedName, null, configurationEntry);
         }
 
         /// <summary>
@@ -1504,20 +1503,20 @@ namespace SYSATRO.ADToolBox
             //
             if (!ouName.StartsWith("OU=", StringComparison.InvariantCultureIgnoreCase))
                 ouName = "OU=" + ouName;
-            string groupDistinguishedName;
-            using (DirectoryEntry laAddUser = GetDirectoryEntryByDN(parentDistinguishedName, configurationEntry))
+            string ouDistinguishedName;
+            using (DirectoryEntry parentEntry = GetDirectoryEntryByDN(parentDistinguishedName, configurationEntry))
             {
-                using (DirectoryEntry adNewGroup = laAddUser.Children.Add(ouName, LDAPObjectClassNames.OU))
+                using (DirectoryEntry adNewOU = parentEntry.Children.Add(ouName, LDAPObjectClassNames.OU))
                 {
                     // The OU is created with no attributes besides its relative name; the commit
                     // creates it, and only then is the server-assigned distinguishedName readable.
-                    adNewGroup.CommitChanges();
+                    adNewOU.CommitChanges();
                     //
-                    groupDistinguishedName = (string)adNewGroup.Properties["distinguishedName"].Value;
+                    ouDistinguishedName = (string)adNewOU.Properties["distinguishedName"].Value;
                 }
             }
             //
-            return groupDistinguishedName;
+            return ouDistinguishedName;
         }
         #endregion
 
@@ -1593,11 +1592,11 @@ namespace SYSATRO.ADToolBox
             if (sAMAccountName.StartsWith("CN=", StringComparison.InvariantCultureIgnoreCase))
                 throw new ApplicationException("Invalid sAMAccountName: " + sAMAccountName);
             //
-            using (DirectoryEntry laAddUser = GetDirectoryEntryByDN(containerDistinguishedName, configurationEntry))
+            using (DirectoryEntry containerEntry = GetDirectoryEntryByDN(containerDistinguishedName, configurationEntry))
             {
                 // Same naming rule as CreateUser: the relative name is "CN=" plus the
                 // sAMAccountName.
-                using (DirectoryEntry adNewGroup = laAddUser.Children.Add("CN=" + sAMAccountName, LDAPObjectClassNames.Group))
+                using (DirectoryEntry adNewGroup = containerEntry.Children.Add("CN=" + sAMAccountName, LDAPObjectClassNames.Group))
                 {
                     adNewGroup.Properties["sAMAccountName"].Value = sAMAccountName;
                     // groupType is a signed 32-bit attribute while the flags are declared
@@ -1631,7 +1630,7 @@ namespace SYSATRO.ADToolBox
         /// <returns>The group containing Name and optional added custom attributes</returns>
         public static Group GetGroupByDistinguishedName(string groupDistinguishedName, ADToolBoxConfigurationEntry configurationEntry)
         {
-            return GetGroupByDistinguishedName(groupDistinguishedName, (string[])null, configurationEntry);
+            return GetGroupByDistinguishedName(groupDistinguishedName, null, configurationEntry);
         }
 
         /// <summary>
@@ -1818,15 +1817,15 @@ namespace SYSATRO.ADToolBox
             if (configurationEntry == null)
                 throw new ArgumentNullException("configurationEntry");
             //
-            using (DirectoryEntry laUserEntry = GetDirectoryEntryByDN(groupToRemoveFromDistinguishedName, configurationEntry))
+            using (DirectoryEntry groupEntry = GetDirectoryEntryByDN(groupToRemoveFromDistinguishedName, configurationEntry))
             {
-                using (DirectoryEntry lagroupEntry = GetDirectoryEntryByDN(userOrGroupToRemoveDistinguishedName, configurationEntry))
+                using (DirectoryEntry memberEntry = GetDirectoryEntryByDN(userOrGroupToRemoveDistinguishedName, configurationEntry))
                 {
                     // The ADSI group Remove and Add methods take the member's full ADsPath, not
                     // its DN, which is why the member entry is opened only to read Path. No
                     // existence check is made first, so a bad DN fails inside Invoke.
-                    laUserEntry.Invoke("Remove", new object[] { lagroupEntry.Path });
-                    laUserEntry.CommitChanges();
+                    groupEntry.Invoke("Remove", new object[] { memberEntry.Path });
+                    groupEntry.CommitChanges();
                 }
             }
         }
@@ -1873,15 +1872,15 @@ namespace SYSATRO.ADToolBox
             if (!ObjectExists(groupDistinguishedName, configurationEntry))
                 throw new ApplicationException("Object does not exist: " + groupDistinguishedName);
             //
-            using (DirectoryEntry lagroupEntry = GetDirectoryEntryByDN(groupDistinguishedName, configurationEntry))
+            using (DirectoryEntry groupEntry = GetDirectoryEntryByDN(groupDistinguishedName, configurationEntry))
             {
-                using (DirectoryEntry laUserEntry = GetDirectoryEntryByDN(userOrGroupDistinguishedName, configurationEntry))
+                using (DirectoryEntry memberEntry = GetDirectoryEntryByDN(userOrGroupDistinguishedName, configurationEntry))
                 {
                     // The membership is added through the group's ADSI Add method with the
                     // member's ADsPath. Adding a member that is already present makes the call
                     // fail.
-                    lagroupEntry.Invoke("Add", new object[] { laUserEntry.Path });
-                    lagroupEntry.CommitChanges();
+                    groupEntry.Invoke("Add", new object[] { memberEntry.Path });
+                    groupEntry.CommitChanges();
                 }
             }
         }

@@ -148,7 +148,7 @@ namespace SYSATRO.ADToolBox
             DateTime passwordLastSetDate = DateTime.FromFileTime(passwordLastSet);
             // Time of day is dropped, e.g. set at 15:30 on day D with a 42-day age gives midnight
             // of D+42.
-            passwordExpiryDate = passwordLastSetDate.AddDays((double)passwordMaxAgeDays).Date;
+            passwordExpiryDate = passwordLastSetDate.AddDays(passwordMaxAgeDays).Date;
 
 
             // Strictly greater: on the expiry day itself the password still counts as expiring
